@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class SC_color_stock : MonoBehaviour 
+{
+    public Color[] _AC_game_colors;
+}
