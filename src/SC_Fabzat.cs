@@ -8,8 +8,8 @@ using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;
-using SharpCompress.Archive;
-using SharpCompress.Archive.Zip;
+using SharpCompress.Archives;
+using SharpCompress.Archives.Zip;
 using SharpCompress.Common;
 
 public class SC_Fabzat : MonoBehaviour, IFabzatListener

@@ -94,7 +94,7 @@ public class SC_Textile_mode : MonoBehaviour
 			_Lsc_fabric_lists[i]._T_button.localPosition = new Vector3 (y,0.1f,z);
 
 			z=1.2f;
-			GameObject go = Instantiate(_GO_text,Vector3.zero, _GO_text.transform.rotation) as GameObject;
+			go = Instantiate(_GO_text,Vector3.zero, _GO_text.transform.rotation) as GameObject;
 			go.transform.parent = _T_virtual_box;
 			go.GetComponent<TextMesh>().text = _sc_translation.Get_line(_Lsc_fabric_lists[i]._T_button.GetComponent<Renderer>().material.mainTexture.name + "_NAME");
 			go.transform.localPosition = new Vector3 (y,0.1f,z);

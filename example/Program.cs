@@ -1,0 +1,30 @@
+// The start: plays the host's part for Potatoyz on the Unity stand-in. Builds the boot scene, runs about
+// ten seconds of frames, quits, and prints the data folder and the potas' names.
+using System;
+using System.IO;
+using UnityEngine;
+
+namespace Potatoyz.Example
+{
+	public static class Program
+	{
+		public static int Main(string[] args)
+		{
+			Engine.Reset();
+			if (args.Length > 0) { Engine.PersistentDataPath = Path.GetFullPath(args[0]); Directory.CreateDirectory(args[0]); }
+			Scenes.Register();
+			Scenes.Boot();
+			Engine.Seconds(10f);
+			Engine.Quit();
+
+			Console.WriteLine("Data folder: " + Engine.PersistentDataPath);
+			foreach (string f in Directory.GetFiles(Engine.PersistentDataPath))
+				Console.WriteLine("  " + Path.GetFileName(f) + "  " + new FileInfo(f).Length + " bytes");
+			var main = GameObject.FindGameObjectWithTag("Main_manager").GetComponent<SC_potatoy_main_manager>();
+			Console.WriteLine("Level: " + Application.loadedLevelName + ", box " + main.i_box_index + ", potas in the menu: " + GameObject.FindGameObjectsWithTag("Potatoy").Length);
+			foreach (var t in main._LT2D_potatoys)
+				Console.WriteLine("  pota " + t.name + " \"" + main._Dss_pota_names[t.name] + "\"");
+			return Engine.Exceptions.Count == 0 ? 0 : 1;
+		}
+	}
+}
