@@ -5,9 +5,9 @@ using UnityEngine;
 
 namespace Potatoyz.Example
 {
-	public static class Scenes
+	public static partial class Scenes
 	{
-		public const int NbBoxes = 2;
+		public const int NbBoxes = 3;
 
 		public static void Register()
 		{
@@ -93,10 +93,6 @@ namespace Potatoyz.Example
 			go.SetActive(false);
 			go.AddComponent<SC_load_scene_OnEnable>()._s_level_to_load = "01_Menu";
 			go.SetActive(true);
-		}
-
-		public static void Menu()
-		{
 		}
 	}
 }

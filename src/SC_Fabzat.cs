@@ -252,7 +252,7 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
     void Generate_preview ( Texture2D T2D )
     {
         Texture2D T2D_ = new Texture2D ( 512, 512 );
-        Color[] C = T2D.GetPixels ( 0, 511, 512, 512 );
+        Color[] C = T2D.GetPixels ( 0, 512, 512, 512 );
         for ( int i = 0 ; i < C.Length ; i++ )
         {
             if ( _AC_col_shape[i].a < 0.9f )

@@ -107,7 +107,7 @@ public class SC_Textile_mode : MonoBehaviour
 		_T_virtual_box.GetComponent<BoxCollider>().size = V3_size;
 		_T_virtual_box.GetComponent<BoxCollider>().center = V3_center;
 
-		_f_x_min = _f_x_max - (V3_size.x - 19.2f - 0.25f);
+		_f_x_min = Mathf.Min(_f_x_max, _f_x_max - (V3_size.x - 19.2f - 0.25f));
 			
 		
 	}

@@ -66,6 +66,7 @@ namespace UnityEngine
 			foreach (var l in s_later.Where(l => l.time <= Time.time).ToArray()) { s_later.Remove(l); Guard(l.act); }
 			RunStarts();
 			s_fixedAccumulator += Time.deltaTime;
+			Time.s_inFixed = true;
 			while (s_fixedAccumulator >= Time.fixedDeltaTime && Time.fixedDeltaTime > 0f)
 			{
 				s_fixedAccumulator -= Time.fixedDeltaTime;
@@ -73,6 +74,7 @@ namespace UnityEngine
 				Physics.InternalFixedStep();
 				Resume(0);
 			}
+			Time.s_inFixed = false;
 			Send("Update");
 			Resume(1);
 			Send("LateUpdate");
@@ -99,10 +101,15 @@ namespace UnityEngine
 
 		static bool Live(MonoBehaviour m) { return !m.m_destroyed && m.enabled && m.m_gameObject.activeInHierarchy; }
 
+		// scripts made during a Start start in the same pass, before the frame's Update and coroutines
 		static void RunStarts()
 		{
-			foreach (var m in s_behaviours.ToArray())
-				if (!m.m_started && m.m_awoken && Live(m)) { m.m_started = true; m.Call("Start"); }
+			for (bool again = true; again; )
+			{
+				again = false;
+				foreach (var m in s_behaviours.ToArray())
+					if (!m.m_started && m.m_awoken && Live(m)) { m.m_started = true; m.Call("Start"); again = true; }
+			}
 		}
 
 		static void Send(string message)
@@ -167,7 +174,9 @@ namespace UnityEngine
 
 	public static class Time
 	{
-		public static float deltaTime { get { return s_unscaled * timeScale; } }
+		// in FixedUpdate and after WaitForFixedUpdate: fixedDeltaTime, as in Unity
+		public static float deltaTime { get { return s_inFixed ? fixedDeltaTime : s_unscaled * timeScale; } }
+		internal static bool s_inFixed;
 		public static float unscaledDeltaTime { get { return s_unscaled; } }
 		public static float time { get; private set; }
 		public static float timeScale = 1f;

@@ -60,15 +60,18 @@ namespace UnityEngine
 		internal static void InternalFixedStep()
 		{
 			var all = Colliders();
+			int n = all.Count;
+			var bs = new Bounds[n];
+			var rb = new bool[n];
+			for (int i = 0; i < n; i++) { bs[i] = all[i].bounds; rb[i] = all[i].attachedRigidbody != null; }
 			var cur = new HashSet<(Collider, Collider)>();
 			var enter = new List<(Collider, Collider)>();
-			for (int i = 0; i < all.Count; i++)
-				for (int j = i + 1; j < all.Count; j++)
+			for (int i = 0; i < n; i++)
+				for (int j = i + 1; j < n; j++)
 				{
 					Collider a = all[i], b = all[j];
-					if (!a.isTrigger && !b.isTrigger) continue;
-					if (a.attachedRigidbody == null && b.attachedRigidbody == null) continue;
-					if (!Overlap(a.bounds, b.bounds)) continue;
+					// as in Unity: a trigger and at least one Rigidbody (on the object or a parent) in the pair
+					if ((!a.isTrigger && !b.isTrigger) || (!rb[i] && !rb[j]) || !Overlap(bs[i], bs[j])) continue;
 					var p = (a, b);
 					if (!s_overlaps.Contains(p) && s_overlaps.Contains((b, a))) p = (b, a);
 					cur.Add(p);

@@ -1,0 +1,292 @@
+// Scene builder of the editor ("03_Editor") for the tests: faces, save manager, paint manager, one inactive object per mode (a test activates one), tutorial.
+using System.Linq;
+using UnityEngine;
+using Potatoyz.Example;
+
+namespace Potatoyz.Tests
+{
+	public static class EditorScene
+	{
+		// layers: paint targets, overlay, buttons, virtual boxes, samples, face buttons, sticker helper buttons (18: layers, set by src)
+		public const int P = 8, O = 9, U = 10, V = 11, S = 12, F = 13, H = 14;
+		public static Color C(float r, float g, float b) => new Color(r, g, b, 1f);
+		public static readonly Color[] Backgrounds = { C(1, 0, 0), C(0, 1, 0), C(0, 0, 1), C(1, 1, 0) };
+		public static readonly Color[] Colors = { C(1, 0, 0), C(1, 0.5f, 0), C(1, 1, 0), C(0, 1, 0), C(0, 1, 1), C(0, 0, 1), C(1, 0, 1), C(0.5f, 0, 0.5f), C(0, 0, 0) };
+		public static Camera Main, Mode;
+		public static SC_save_manager Save;
+		public static SC_preview_viewer Viewer;
+		public static SC_texture_part[] Parts;
+		public static Transform[] Targets, FaceButtons, Pens;
+		public static SC_paint_manager PaintManager;
+		public static SC_paint_mode Paint;
+		public static SC_rubber_mode Rubber;
+		public static SC_fill_mode Fill;
+		public static SC_Textile_mode Textile;
+		public static SC_special_mode Special;
+		public static SC_sticker_mode Sticker;
+		public static SC_sticker_manager Stickers;
+		public static SC_Tuto_manager Tuto;
+		static Transform s_tpl;
+		static GameObject s_text;
+
+		public static void Build()
+		{
+			var root = new GameObject("Editor");
+			root.SetActive(false);
+			var r = root.transform;
+			root.AddComponent<SC_refresh_touches>();
+			s_tpl = T("Templates", r);
+			s_tpl.gameObject.SetActive(false);
+			Main = Cam("Main_camera", r, 0f, 9.5f);
+			Main.tag = "MainCamera";
+			Mode = Cam("Mode_camera", r, 100f, 9.5f);
+			Faces(r);
+			PaintModes(r);
+			Lists(r);
+			Stickers_(r);
+			Tutorial(r);
+			Save._sc_textile_mode = Textile;
+			root.SetActive(true);
+		}
+
+		static Transform T(string name, Transform parent, float x = 0f, float z = 0f)
+		{
+			var t = new GameObject(name).transform;
+			t.SetParent(parent, false);
+			t.localPosition = new Vector3(x, 0f, z);
+			return t;
+		}
+
+		// seen and touched: renderer + box collider
+		static Transform B(string name, Transform parent, float x, float z, int layer, float s = 1f)
+		{
+			var t = Scenes.Quad(name, parent).transform;
+			t.gameObject.AddComponent<BoxCollider>();
+			t.gameObject.layer = layer;
+			t.localPosition = new Vector3(x, 0f, z);
+			t.localScale = Vector3.one * s;
+			return t;
+		}
+
+		static Transform A(Transform t) { t.gameObject.AddComponent<SC_action_button>(); return t; }
+
+		static Transform Box(string name, Transform parent, float x, float z, int layer)
+		{
+			var t = T(name, parent, x, z);
+			t.gameObject.AddComponent<BoxCollider>();
+			t.gameObject.layer = layer;
+			return t;
+		}
+
+		static T Inactive<T>(string name, Transform parent, float x = 0f, float z = 0f) where T : Component
+		{
+			var c = Scenes.Add<T>(name, parent);
+			c.transform.localPosition = new Vector3(x, 0f, z);
+			c.gameObject.SetActive(false);
+			return c;
+		}
+
+		static Camera Cam(string name, Transform parent, float x, float y)
+		{
+			var c = Scenes.Add<Camera>(name, parent);
+			c.orthographic = true;
+			c.transform.position = new Vector3(x, y, 0f);
+			c.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			return c;
+		}
+
+		// a flat face lying in xz, seen from above, with a MeshCollider whose uv give texture coordinates
+		static Transform Face(string name, Transform parent, float y, int layer, Texture2D tex)
+		{
+			var go = Scenes.Quad(name, parent);
+			var m = new Mesh
+			{
+				vertices = new[] { new Vector3(-0.5f, 0f, -0.5f), new Vector3(-0.5f, 0f, 0.5f), new Vector3(0.5f, 0f, 0.5f), new Vector3(0.5f, 0f, -0.5f) },
+				uv = new[] { new Vector2(0f, 0f), new Vector2(0f, 1f), new Vector2(1f, 1f), new Vector2(1f, 0f) },
+				triangles = new[] { 0, 1, 2, 0, 2, 3 }
+			};
+			go.GetComponent<MeshFilter>().sharedMesh = m;
+			go.AddComponent<MeshCollider>().sharedMesh = m;
+			go.GetComponent<Renderer>().sharedMaterial.mainTexture = tex;
+			go.layer = layer;
+			go.transform.localPosition = new Vector3(0f, y, 0f);
+			go.transform.localScale = new Vector3(4f, 1f, 4f);
+			return go.transform;
+		}
+
+		// four face parts (hidden away at z >= 20, shown at the face target), their paint targets (also the fabric templates), face buttons
+		static void Faces(Transform r)
+		{
+			Viewer = Scenes.Add<SC_preview_viewer>("Viewer", r);
+			Viewer._T_model = T("Model", Viewer.transform);
+			Save = Scenes.Add<SC_save_manager>("Save_manager", r);
+			Save._Cam = Main;
+			Save._LM_buttons = 1 << F;
+			var target = T("Face_target", r, 3.5f, 1f);
+			var faces = new[] { SC_preview_viewer.Face.Front, SC_preview_viewer.Face.Back, SC_preview_viewer.Face.Side_right, SC_preview_viewer.Face.Bottom };
+			Parts = new SC_texture_part[4];
+			Targets = new Transform[4];
+			FaceButtons = new Transform[4];
+			for (int i = 0; i < 4; i++)
+			{
+				var p = Parts[i] = Scenes.Quad("Part_" + faces[i], r).AddComponent<SC_texture_part>();
+				p.transform.localPosition = new Vector3(3.5f, 0f, 20f + 10f * i);
+				p._Render = p.GetComponent<Renderer>();
+				p._Cam_snapshot = Scenes.Add<Camera>("Snapshot_" + faces[i], r);
+				p._Cam_snapshot.backgroundColor = Backgrounds[i];
+				p._RT = new RenderTexture(512, 512, 24);
+				p._RT_aa = new RenderTexture(512, 512, 24);
+				p._RT_aa2 = new RenderTexture(512, 512, 24);
+				p._T_target_pos = target;
+				p._sc_preview = Viewer;
+				p._sc_save = Save;
+				p.face_ = faces[i];
+				p._AC_anim = Scenes.Bounce();
+				Targets[i] = Face("Paint_" + faces[i], p.transform, 0f, P, Scenes.Blank(64, 64, "Paint_" + faces[i]));
+				FaceButtons[i] = B("Button_" + faces[i], r, 6.2f, 4.5f - i, F, 0.8f);
+			}
+			(Save._sc_texture_front, Save._sc_texture_back, Save._sc_texture_side, Save._sc_texture_bottom) = (Parts[0], Parts[1], Parts[2], Parts[3]);
+			(Save._T_button_front, Save._T_button_back, Save._T_button_side, Save._T_button_bottom) = (FaceButtons[0], FaceButtons[1], FaceButtons[2], FaceButtons[3]);
+			// overlay over the front: transparent but for its right quarter (x >= 48 of 64)
+			var overlay = Scenes.Blank(64, 64, "Overlay");
+			overlay.SetPixels(overlay.GetPixels().Select((c, k) => k % 64 >= 48 ? Color.black : Color.clear).ToArray());
+			PaintManager = Scenes.Add<SC_paint_manager>("Paint_manager", r);
+			PaintManager.gameObject.AddComponent<SC_color_stock>()._AC_game_colors = Colors;
+			PaintManager._T_overlay = Face("Overlay", Parts[0].transform, 0.05f, O, overlay);
+			(PaintManager._T_paint_tex_front, PaintManager._T_paint_tex_back, PaintManager._T_paint_tex_side, PaintManager._T_paint_tex_bottom) = (Targets[0], Targets[1], Targets[2], Targets[3]);
+		}
+
+		// paint, rubber and fill: the mode camera sees the buttons (x 93..107); the pens are shared by paint and rubber
+		static void PaintModes(Transform r)
+		{
+			var painter = new Material(Shader.Find("Painter"));
+			var feedbackPen = T("Feedback_pen", r);
+			Pens = new[] { "Pencil", "Feltpen", "Bigpen", "Megapen", "Gigapen" }.Select((n, i) => A(B(n, r, 95f + i, -3f, U, 0.8f))).ToArray();
+			var sample = B("Color_sample", s_tpl, 0f, 0f, U, 0.6f);
+			sample.tag = "Color_sample";
+			sample.gameObject.AddComponent<SC_color_button>();
+
+			var pm = Paint = Inactive<SC_paint_mode>("Paint_mode", r);
+			(pm._sc_paint_manager, pm._sc_save, pm._sc_viewer, pm._sc_color_stock) = (PaintManager, Save, Viewer, PaintManager.GetComponent<SC_color_stock>());
+			pm._GO_color_sample = sample.gameObject;
+			pm._T_colors_parent = T("Colors", pm.transform, 88f, 3f);
+			pm._T_feedback_color = T("Feedback_color", pm.transform);
+			pm._T_feedback_rubber = T("Feedback_rubber", pm.transform);
+			pm._T_feedback_pen = feedbackPen;
+			(pm._T_pencil, pm._T_feltpen, pm._T_bigpen, pm._T_megapen, pm._T_gigapen) = (Pens[0], Pens[1], Pens[2], Pens[3], Pens[4]);
+			pm._T_button_rubber = A(B("Rubber", pm.transform, 95f, -4.2f, U, 0.8f));
+			pm._T_button_to_size = A(B("To_size", pm.transform, 96.5f, -4.2f, U, 0.8f));
+			var wheel = B("Wheel", pm.transform, 104f, 2f, U).gameObject.AddComponent<SC_color_wheel>();
+			(wheel._sc_paint_mode, wheel._Cam_mode, wheel._T_visual, wheel._T_rotation_target) = (pm, Mode, T("Visual", wheel.transform), T("Rotation_target", wheel.transform));
+			pm._T_color_wheel = wheel.transform;
+			var alphaParent = T("Alpha_parent", pm.transform, 104f, -1f);
+			pm._T_alpha = B("Alpha", alphaParent, -2.8f, 0f, U, 0.5f);
+			var alpha = pm._T_alpha.gameObject.AddComponent<SC_alpha_button>();
+			(alpha._Cam_mode, alpha._sc_paint_mode) = (Mode, pm);
+			pm._T_alpha_bar = Scenes.Quad("Alpha_bar", alphaParent).transform;
+			pm._AC_move_to_colors = pm._AC_move_to_size = Scenes.Bounce();
+			pm._Cam_mode = Mode;
+			pm._LM_paint_target = 1 << P;
+			pm._LM_color_sample = 1 << U;
+			pm.Mat_painter = painter;
+			pm.Mat_painter_alpha = new Material(Shader.Find("Painter_alpha"));
+
+			var rb = Rubber = Inactive<SC_rubber_mode>("Rubber_mode", r);
+			(rb._sc_paint_manager, rb._sc_save, rb._sc_viewer, rb._T_feedback_pen, rb._Cam_mode, rb.Mat_painter) = (PaintManager, Save, Viewer, feedbackPen, Mode, painter);
+			(rb._T_pencil, rb._T_feltpen, rb._T_bigpen, rb._T_megapen, rb._T_gigapen) = (Pens[0], Pens[1], Pens[2], Pens[3], Pens[4]);
+			rb._LM_paint_target = 1 << P;
+			rb._LM_color_sample = 1 << U;
+
+			var fm = Fill = Inactive<SC_fill_mode>("Fill_mode", r, 100f, -1f);
+			(fm._sc_paint_manager, fm._sc_color_stock, fm._GO_color_sample, fm._T_colors_parent) = (PaintManager, pm._sc_color_stock, sample.gameObject, fm.transform);
+			(fm._T_feedback_color, fm._Cam_mode, fm._AC_sound) = (T("Feedback_color", fm.transform), Mode, new AudioClip { name = "fill" });
+			fm._LM_main_tex = 1 << P;
+			fm._LM_color_sample = 1 << U;
+			fm._LM_overlay = 1 << O;
+		}
+
+		// textile and special (at x 100): a virtual box at (95, 2) holds the type buttons / previews; lists show at (92.5, 1.5)
+		static void Lists(Transform r)
+		{
+			var text = s_text = Scenes.Add<TextMesh>("Text", s_tpl).gameObject;
+			var tm = Textile = Inactive<SC_Textile_mode>("Textile_mode", r, 100f);
+			(tm._sc_save, tm._sc_viewer, tm._Cam, tm._GO_text) = (Save, Viewer, Mode, text);
+			(tm._T_textile_front, tm._T_textile_back, tm._T_textile_side, tm._T_textile_bottom) = (Targets[0], Targets[1], Targets[2], Targets[3]);
+			tm._Shader_for_reset = Shader.Find("Reset");
+			tm._GO_button_fabric_type = B("Fabric_type", s_tpl, 0f, 0f, U).gameObject;
+			tm._T_virtual_box = Box("Virtual_box", tm.transform, -5f, 2f, V);
+			tm._LM_virtual_box = 1 << V;
+			tm._LM_buttons = 1 << U;
+			var fl = Scenes.Add<SC_fabric_list>("Fabric_list", s_tpl);
+			fl._T_virtual_box = Box("List_box", fl.transform, 3f, 0f, V);
+			fl._T_button_back = A(B("Back", fl.transform, 10f, -4f, U));
+			fl._GO_fabric_preview = B("Fabric_preview", s_tpl, 0f, 0f, S).gameObject;
+			fl._GO_fabric_preview.tag = "Fabric_sample";
+			fl._AC_anim_show = fl._AC_anim_hide = Scenes.Bounce();
+			fl._LM_virtual_box = 1 << V;
+			fl._LM_fabric_sample = 1 << S;
+			tm._GO_fabric_list = fl.gameObject;
+
+			var sm = Special = Inactive<SC_special_mode>("Special_mode", r, 100f);
+			(sm._sc_save, sm._sc_viewer, sm._Cam) = (Save, Viewer, Mode);
+			(sm._T_textile_front, sm._T_textile_back, sm._T_textile_side, sm._T_textile_bottom) = (Targets[0], Targets[1], Targets[2], Targets[3]);
+			sm._GO_special_preview = B("Special_preview", s_tpl, 0f, 0f, U).gameObject;
+			sm._T_virtual_box = Box("Virtual_box", sm.transform, -5f, 2f, V);
+			sm._LM_virtual_box = 1 << V;
+			sm._LM_buttons = 1 << U;
+		}
+
+		static void Stickers_(Transform r)
+		{
+			var mg = Stickers = Scenes.Add<SC_sticker_manager>("Sticker_manager", r);
+			(mg._sc_save, mg._sc_viewer, mg._AC_new_sticker) = (Save, Viewer, new AudioClip { name = "new_sticker" });
+			mg._LM_stickers = 1 << 18 | 1 << H;
+			var hp = Scenes.Add<SC_helper>("Helper", s_tpl);
+			(hp._T_left, hp._T_right, hp._T_up, hp._T_down) = (T("Left", hp.transform), T("Right", hp.transform), T("Up", hp.transform), T("Down", hp.transform));
+			Transform HB(string n) { var b = A(B(n, hp.transform, 0f, 0f, H)); b.tag = "Button_action"; return b; }
+			(hp._T_button_delete, hp._T_button_duplicate, hp._T_button_reverse) = (HB("Delete"), HB("Duplicate"), HB("Reverse"));
+			hp._AC_anim_show = hp._AC_anim_hide = Scenes.Bounce();
+			mg._GO_helper = hp.gameObject;
+
+			var st = Sticker = Inactive<SC_sticker_mode>("Sticker_mode", r, 100f);
+			(st._sc_sticker_manager, st._Cam) = (mg, Mode);
+			st._GO_button_sticker_type = B("Sticker_type", s_tpl, 0f, 0f, U).gameObject;
+			st._T_virtual_box = Box("Virtual_box", st.transform, -5f, 2f, 0);
+			st._LM_virtual_box = 1 << V;
+			st._LM_buttons = 1 << U;
+			var sl = Scenes.Add<SC_sticker_list>("Sticker_list", s_tpl);
+			sl._T_virtual_box = Box("List_box", sl.transform, 3f, 0f, V);
+			sl._T_button_back = A(B("Back", sl.transform, 10f, -4f, U));
+			sl._GO_sticker_preview = B("Sticker_preview", s_tpl, 0f, 0f, S).gameObject;
+			sl._GO_sticker_preview.tag = "Sticker";
+			sl._GO_separator = sl._GO_separator_end = T("Separator", s_tpl).gameObject;
+			sl._GO_text = s_text;
+			sl._AC_anim_show = sl._AC_anim_hide = Scenes.Bounce();
+			sl._LM_virtual_box = 1 << V;
+			sl._LM_sticker_sample = 1 << S;
+			st._GO_sticker_list = sl.gameObject;
+		}
+
+		// the tutorial, far away under its own camera (its ray is not filtered by layer)
+		static void Tutorial(Transform r)
+		{
+			var tu = Tuto = Scenes.Add<SC_Tuto_manager>("Tuto", r);
+			tu._Cam = Cam("Tuto_camera", r, 500f, 20f);
+			tu._LM_buttons = 1 << U;
+			tu._As_panels_name = new[] { "01", "02", "03" };
+			var panel = B("Panel", s_tpl, 0f, 0f, U);
+			panel.localScale = new Vector3(6f, 0.05f, 6f);
+			tu._GO_tuto_panel = panel.gameObject;
+			tu._GO_page_inactive = T("Page", s_tpl).gameObject;
+			tu._T_panels_parent = T("Panels", r, 500f);
+			tu._T_black_plane = Scenes.Quad("Black_plane", r).transform;
+			tu._T_button_exit_tuto = A(B("Exit", r, 505f, 4f, U));
+			tu._T_button_next = A(B("Next", r, 505f, 0f, U));
+			tu._T_button_previous = A(B("Previous", r, 495f, 0f, U));
+			tu._T_Dontshow = A(B("Dont_show", r, 503f, -4f, U));
+			tu._T_page_active = T("Page_active", r);
+			(tu._T2D_dontshow_ok, tu._T2D_dontshow_ko) = (Scenes.Blank(2, 2, "ok"), Scenes.Blank(2, 2, "ko"));
+			tu._AC_start = tu._AC_stop = tu._AC_show_button = tu._AC_hide_button = Scenes.Bounce();
+		}
+	}
+}

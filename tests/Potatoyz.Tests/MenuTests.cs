@@ -1,0 +1,358 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Potatoyz.Example;
+using Xunit;
+
+namespace Potatoyz.Tests
+{
+	// the home menu (example/MenuScene.cs) reached through the boot, and the toys a box holds, built as their scenes would be
+	public class MenuTests
+	{
+		static readonly Color[] Cols = { new Color(1f, 0f, 0f, 1f), new Color(0f, 1f, 0f, 1f), new Color(0f, 0f, 1f, 1f), Color.white, Color.black };
+
+		static void Png(string file, Color c)
+		{
+			var t = new Texture2D(4, 4);
+			t.SetPixels(Enumerable.Repeat(c, 16).ToArray());
+			File.WriteAllBytes(Host.Data(file), t.EncodeToPNG());
+		}
+
+		// n small potas of box 00 on disk, named in Potas.nam, then the boot up to the menu
+		static SC_potatoy_main_manager Menu(int n, bool tuto = false)
+		{
+			Host.Fresh();
+			if (!tuto) PlayerPrefs.SetInt("show_tuto_start", 0);
+			string nam = "";
+			for (int k = 0; k < n; k++) { Png("potatoyb00p0" + k + ".toy", Cols[k]); nam += "potatoyb00p0" + k + ".toy" + "Name" + k + "|"; }
+			File.WriteAllText(Host.Data("Potas.nam"), nam);
+			return Host.Boot();
+		}
+
+		static void Set(object o, string field, object v) { o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v); }
+		static AnimationCurve Curve() { return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)); }
+		static Transform At(string name, Vector3 pos, Quaternion rot = default(Quaternion))
+		{
+			var t = new GameObject(name).transform;
+			t.position = pos;
+			t.rotation = rot.w == 0f ? Quaternion.identity : rot;
+			return t;
+		}
+		static GameObject[] Potas() { return GameObject.FindGameObjectsWithTag("Potatoy"); }
+		static GameObject Pota(int k) { return Potas().FirstOrDefault(g => g.name == "potatoyb00p0" + k + ".toy"); }
+		static SC_main_menu MainMenu() { return GameObject.FindGameObjectWithTag("Menu_manager").GetComponent<SC_main_menu>(); }
+		static AudioSource Fx() { return GameObject.FindGameObjectWithTag("Audio_source").GetComponent<AudioSource>(); }
+		static bool Played(AudioSource s, string clip) { return s.played.Any(c => c.name == clip); }
+		static Vector2 OnScreen(Vector3 w) { return Host.ScreenOf(w); }
+		static Vector2 Flying(Vector3 w) { return Host.ScreenOf(new Vector3(w.x, 1.7f, w.z)); }
+		static void Hold(Vector2 at, float s) { for (float t = 0f; t < s; t += Engine.DeltaTime) Host.Touch(at, TouchPhase.Moved); }
+		static void Until(Func<bool> done, float s) { for (float t = 0f; t < s && !done(); t += Engine.DeltaTime) Engine.Frame(); }
+
+		[Fact]
+		public void The_box_shows_its_potas_a_touch_drags_one_and_types_its_name_and_the_release_drops_it()
+		{
+			Menu(3);
+			Assert.Equal(3, Potas().Length);
+			for (int k = 0; k < 3; k++)
+			{
+				var tex = (Texture2D)Pota(k).GetComponent<Renderer>().sharedMaterial.mainTexture;
+				Assert.Equal("potatoyb00p0" + k + ".toy", tex.name);
+				Assert.Equal(Cols[k], tex.GetPixel(1, 1));
+			}
+			var p = Pota(1);
+			var rb = p.GetComponent<Rigidbody>();
+			var text = GameObject.Find("Pota_name").GetComponent<TextMesh>();
+			Vector3 goal = new Vector3(-3f, 1.7f, -2f);
+			Host.Touch(OnScreen(p.transform.position), TouchPhase.Began);
+			Assert.True(rb.isKinematic);
+			Hold(OnScreen(goal), 0.3f);
+			Assert.True((p.transform.position - goal).magnitude < 0.5f);
+			Assert.NotEqual("Name1", text.text);
+			Hold(OnScreen(goal), 0.5f);
+			Assert.Equal("Name1", text.text);
+			Host.Touch(OnScreen(goal), TouchPhase.Ended);
+			Assert.False(rb.isKinematic);
+			Engine.Seconds(0.4f);
+			Assert.Equal("", text.text);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void The_add_button_makes_a_pota_file_and_object_while_the_box_has_fewer_than_six()
+		{
+			Menu(5);
+			var add = GameObject.Find("Add_button");
+			Host.Tap(OnScreen(add.transform.position));
+			Assert.True(File.Exists(Host.Data("potatoyb00p05.toy")));
+			Assert.Equal(6, Potas().Length);
+			Assert.False(add.activeSelf);
+			Host.Tap(OnScreen(add.transform.position));
+			Assert.Equal(6, Directory.GetFiles(Application.persistentDataPath, "*.toy").Length);
+			Assert.Equal(6, Potas().Length);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void A_pota_dropped_in_the_delete_trigger_is_gone_and_one_dropped_in_the_edit_trigger_opens_the_editor_on_it()
+		{
+			var main = Menu(3);
+			Engine.Scenes["03_Editor"] = () => new GameObject("Editor");
+			Host.Drag(OnScreen(Pota(0).transform.position), Flying(GameObject.Find("Trigger_delete").transform.position), 20);
+			Assert.Null(Pota(0));
+			Assert.Equal(2, Potas().Length);
+			Assert.False(File.Exists(Host.Data("potatoyb00p00.toy")));
+			Assert.Equal("potatoyb00p01.toyName1|potatoyb00p02.toyName2|", File.ReadAllText(Host.Data("Potas.nam")));
+
+			Host.Drag(OnScreen(Pota(2).transform.position), Flying(GameObject.Find("Trigger_edit").transform.position), 20);
+			Until(() => Application.loadedLevelName == "03_Editor", 6f);
+			Assert.Equal("03_Editor", Application.loadedLevelName);
+			Assert.Equal("potatoyb00p02.toy", main._s_t2dActiveName);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void A_box_button_switches_to_an_unlocked_box_and_opens_the_parent_gate_for_a_locked_one()
+		{
+			Host.Fresh();
+			PlayerPrefs.SetInt("show_tuto_start", 0);
+			Engine.Scenes["04_Store"] = () => new GameObject("Store");
+			Png("potatoyb00p00.toy", Cols[0]);
+			Png("potatoyb02p00.toy", Cols[1]);
+			Png("potatoyb02p03.toy", Cols[2]);
+			var main = Host.Boot();
+			var menu = MainMenu();
+			var music = GameObject.FindGameObjectWithTag("Music_loop").GetComponent<AudioSource>();
+			Assert.Equal("home_loop00", music.clip.name);
+
+			Host.Tap(OnScreen(menu._AT_box_buttons[2].position));
+			Engine.Seconds(0.4f);
+			Assert.True(music.volume < 0.8f);
+			Assert.Equal("home_loop00", music.clip.name);
+			Engine.Seconds(2.5f);
+			Assert.Equal(2, main.i_box_index);
+			Assert.Equal(2, PlayerPrefs.GetInt("box_index"));
+			Assert.Equal("home_loop02", music.clip.name);
+			Assert.Equal(1f, music.volume, 3);
+			var sun = GameObject.Find("Sun").GetComponent<Light>();
+			Assert.True(sun.color == new Color(1f, 0.6f, 0.2f, 1f));
+			Assert.Equal(0.6f, sun.intensity, 3);
+			Assert.Equal("catapult02", SC_menu_sounds.INSTANCE.CATAPULT.name);
+			Assert.Equal(0.8f, Fx().volume, 3);
+			Assert.False(menu._Asc_boxes[0].gameObject.activeSelf);
+			Assert.True(menu._Asc_boxes[2].gameObject.activeSelf);
+			Assert.Equal(new[] { "potatoyb02p00.toy", "potatoyb02p03.toy" }, Potas().Select(g => g.name).OrderBy(s => s));
+
+			// box 01 is sold: the box stays, the parent gate opens; the right answer dragged on its target leads to the store
+			Host.Tap(OnScreen(menu._AT_box_buttons[1].position));
+			Engine.Seconds(0.7f);
+			Assert.Equal(2, main.i_box_index);
+			var gate = menu._GO_parent_safety.GetComponent<SC_parent_safety>();
+			Assert.True(gate.gameObject.activeSelf);
+			string[] q = gate._TM_question.text.Split(' ');
+			int answer = int.Parse(q[0]) * int.Parse(q[2]) + (q[3] == "+" ? 1 : -1) * int.Parse(q[4]);
+			int i = Array.FindIndex(gate._ATM_answers, t => t.text == answer.ToString());
+			Host.Drag(Host.ScreenOf(gate._AT_answers[i].position, gate._Cam), Host.ScreenOf(gate._T_answer_target_pos.position, gate._Cam));
+			Until(() => Application.loadedLevelName == "04_Store", 6f);
+			Assert.Equal("04_Store", Application.loadedLevelName);
+			Assert.Equal(2, PlayerPrefs.GetInt("box_index"));
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void Bumper_catapult_explosives_and_impacts_answer_the_collisions_the_physics_sends()
+		{
+			Menu(3);
+			var fx = Fx();
+			var p = Pota(0);
+			var rb = p.GetComponent<Rigidbody>();
+			var bumper = Scenes.Add<SC_bumper>("Bumper");
+			bumper.transform.position = p.transform.position + Vector3.right;
+			Set(bumper, "_AnC_bounce", Curve());
+			var cat = Scenes.Add<SC_catapult>("Catapult");
+			Transform arm = Scenes.Add<Rigidbody>("Arm").transform, open = At("Open", Vector3.zero, Quaternion.Euler(0f, 0f, 60f)), close = At("Close", Vector3.zero);
+			Set(cat, "_T_close", close); Set(cat, "_T_open", open); Set(cat, "_Rigid", arm.GetComponent<Rigidbody>());
+			Set(cat, "_AnC_open", Curve()); Set(cat, "_AnC_close", Curve());
+			Engine.Frame();
+
+			Vector3 contact = p.transform.position + Vector3.right * 0.5f;
+			bumper.SendMessage("OnCollisionEnter", new Collision(p.GetComponent<Collider>(), Vector3.left * 3f, new ContactPoint(contact, Vector3.left)));
+			Assert.Equal(new Vector3(-2.5f, 0f, 0f), rb.velocity);
+			Assert.Equal("bump00", fx.lastPlayed.name);
+			p.SendMessage("OnCollisionEnter", new Collision(null, Vector3.left * 3f, new ContactPoint(contact, Vector3.left)));
+			Assert.Equal("pota_impact00", fx.lastPlayed.name);
+
+			cat.SendMessage("OnCollisionEnter", new Collision());
+			Engine.Seconds(1.1f);
+			Assert.True(Quaternion.Angle(arm.rotation, open.rotation) < 1f);
+			Assert.True(Played(fx, "catapult00"));
+			Engine.Seconds(2f);
+			Assert.True(Quaternion.Angle(arm.rotation, close.rotation) < 1f);
+
+			// explosives pop one by one, at most 4; a hard hit explodes one and pushes what is near, a soft one does nothing
+			var holder = new GameObject("Assets");
+			holder.SetActive(false);
+			var bomb = new GameObject("Bomb", typeof(BoxCollider), typeof(Rigidbody));
+			bomb.transform.SetParent(holder.transform);
+			bomb.AddComponent<SC_explosive>();
+			var mgr = Scenes.Add<SC_explosive_manager>("Explosives");
+			Set(mgr, "_AGO_explosive_prefabs", new[] { bomb });
+			var boom = new GameObject("Boom");
+			boom.transform.SetParent(holder.transform);
+			Set(mgr, "_GO_particles", boom);
+			Set(mgr, "_AT_pop_pos", Enumerable.Range(0, 4).Select(k => At("Pop" + k, new Vector3(-6f, 0.5f, 3f * k - 4.5f))).ToArray());
+			Set(mgr, "_T_explosives_parent", mgr.transform);
+			Engine.Seconds(16f);
+			var live = mgr.GetComponentsInChildren<SC_explosive>();
+			Assert.Equal(4, live.Length);
+			var near = new GameObject("Near", typeof(BoxCollider), typeof(Rigidbody));
+			near.transform.position = live[0].transform.position + new Vector3(0.8f, 0f, 0f);
+			live[1].SendMessage("OnCollisionEnter", new Collision(null, Vector3.one * 3f));
+			live[0].SendMessage("OnCollisionEnter", new Collision(null, Vector3.right * 7f));
+			Assert.False(live[0].gameObject.activeSelf);
+			Assert.True(live[1].gameObject.activeSelf);
+			Assert.True(near.GetComponent<Rigidbody>().velocity.x > 0.5f);
+			Assert.Equal("explosion00", fx.lastPlayed.name);
+			Assert.Single(mgr.transform.Cast<Transform>(), t => t.name.StartsWith("Boom") && t.gameObject.activeSelf);
+			Assert.Equal(3, mgr.GetComponentsInChildren<SC_explosive>().Length);
+			Engine.Seconds(4f);
+			Assert.Equal(4, mgr.GetComponentsInChildren<SC_explosive>().Length);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void The_hatch_opens_for_a_held_pota_and_swallows_it_when_released_and_the_lights_follow_potas_in_and_out()
+		{
+			Menu(3);
+			var fx = Fx();
+			var h = new GameObject("Hatch");
+			h.SetActive(false);
+			h.transform.position = new Vector3(-4f, 1f, 0.5f);
+			var box = h.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f, 4f, 2f);
+			var ht = h.AddComponent<SC_helper_trigger>();
+			ht._T_hole_pos = At("Hole", new Vector3(-4f, -1f, 0.5f));
+			ht._T_hatch = Scenes.Add<Rigidbody>("Lid").transform;
+			ht._T_hatch_open = At("Open", Vector3.zero, Quaternion.Euler(0f, 0f, 90f));
+			ht._T_hatch_close = At("Close", Vector3.zero);
+			ht._AnC_open = ht._AnC_close = ht._AnC_open_idle = ht._AnC_close_idle = Curve();
+			h.SetActive(true);
+
+			var lights = new GameObject("Lights");
+			lights.SetActive(false);
+			lights.transform.position = new Vector3(3f, 1f, -2.5f);
+			box = lights.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f, 4f, 1f);
+			var ml = lights.AddComponent<SC_menu_lights>();
+			GameObject lamp = new GameObject("Lamp"), dark = new GameObject("Dark");
+			Set(ml, "_AGO_activate", new[] { lamp });
+			Set(ml, "_AGO_deactivate", new[] { dark });
+			lights.SetActive(true);
+			Engine.Frame();
+			Assert.False(lamp.activeSelf);
+
+			var p = Pota(0);
+			var rb = p.GetComponent<Rigidbody>();
+			Vector2 over = Flying(h.transform.position);
+			Host.Touch(OnScreen(p.transform.position), TouchPhase.Began);
+			Hold(over, 0.6f);
+			Assert.True(Quaternion.Angle(ht._T_hatch.rotation, ht._T_hatch_open.rotation) < 1f);
+			Assert.True(Played(fx, "hatch_open00"));
+			Host.Touch(over, TouchPhase.Ended);
+			Engine.Frame();
+			Assert.True(rb.velocity.y < -2f);
+			Engine.Seconds(2.5f);
+			Assert.True(Quaternion.Angle(ht._T_hatch.rotation, ht._T_hatch_close.rotation) < 1f);
+			Assert.True(Played(fx, "hatch_close00"));
+
+			// a pota the physics moves into the lights' trigger and out again
+			var q = Pota(1).transform;
+			Vector3 back = q.position;
+			q.position = lights.transform.position;
+			Engine.Frames(3);
+			Assert.True(lamp.activeSelf && !dark.activeSelf);
+			Assert.Equal("light_on00", fx.lastPlayed.name);
+			q.position = back;
+			Engine.Frames(3);
+			Assert.True(!lamp.activeSelf && dark.activeSelf);
+			Assert.Equal("light_off00", fx.lastPlayed.name);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void The_Halloween_notice_shows_on_the_first_start_only_and_the_bubble_text_goes_after_3_seconds()
+		{
+			Menu(1);
+			Transform exit = null;
+			SC_info_halloween Notice()
+			{
+				var hw = Scenes.Add<SC_info_halloween>("Halloween");
+				exit = Scenes.Add<BoxCollider>("Exit", hw.transform).transform;
+				exit.position = new Vector3(2.5f, 5f, -2f);
+				var poster = Scenes.Quad("Poster", hw.transform).GetComponent<Renderer>();
+				Set(hw, "_T_button_exit", exit); Set(hw, "_Cam", Camera.main); Set(hw, "_ARenders", new[] { poster });
+				return hw;
+			}
+			var first = Notice();
+			Engine.Frame();
+			Assert.True(first);
+			Assert.Equal(1, PlayerPrefs.GetInt("Info_Halloween"));
+			Host.Tap(OnScreen(exit.position));
+			Engine.Seconds(0.5f);
+			Assert.True(first && first.GetComponentInChildren<Renderer>().sharedMaterial.color.a < 0.7f);
+			Engine.Seconds(0.6f);
+			Assert.False(first);
+			var second = Notice();
+			Engine.Frames(2);
+			Assert.False(second);
+
+			var bubble = new GameObject("Bubble");
+			bubble.SetActive(false);
+			var letter = new GameObject("B");
+			letter.transform.SetParent(bubble.transform);
+			bubble.AddComponent<SC_bubble_text>();
+			bubble.SetActive(true);
+			Engine.Seconds(0.1f);
+			Assert.False(letter.activeSelf);
+			Engine.Seconds(0.3f);
+			Assert.True(letter.activeSelf);
+			Engine.Seconds(2.4f);
+			Assert.True(bubble.activeSelf);
+			Engine.Seconds(0.3f);
+			Assert.False(bubble.activeSelf);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void The_tutorial_holds_the_menu_on_the_first_start_and_stays_away_after_dont_show_again()
+		{
+			var main = Menu(1, true);
+			var tuto = MainMenu()._sc_tuto;
+			var rb = Pota(0).GetComponent<Rigidbody>();
+			Engine.Seconds(1.5f);
+			Assert.True(tuto.b_activated);
+			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Began);
+			Assert.False(rb.isKinematic);
+			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Ended);
+			Host.Tap(Host.ScreenOf(tuto._T_button_exit_tuto.position, tuto._Cam));
+			Engine.Seconds(1.5f);
+			Assert.False(tuto.b_activated);
+			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Began);
+			Assert.True(rb.isKinematic);
+			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Ended);
+
+			tuto.Start_tuto(true);
+			Engine.Frame();
+			Host.Tap(Host.ScreenOf(tuto._T_Dontshow.position, tuto._Cam));
+			Assert.Equal(0, PlayerPrefs.GetInt("show_tuto_start"));
+			main.Load_level("01_Menu");
+			Until(() => !tuto && !main.b_loading, 8f);
+			Assert.False(tuto);
+			Assert.False(MainMenu()._sc_tuto.b_activated);
+			Assert.Empty(Engine.Exceptions);
+		}
+	}
+}

@@ -1,0 +1,288 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Net.Http;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using UnityEngine;
+using UnityEngine.Purchasing;
+using UnityEngine.UI;
+using Potatoyz.Example;
+using Xunit;
+
+namespace Potatoyz.Tests
+{
+	// the store level and the parent gate, built as their scenes would be
+	public static class StoreScene
+	{
+		public const string Name = "04_Store";
+
+		// a prefab is an asset: kept under an inactive holder so it never runs; its copies are active
+		static GameObject Prefab(string name, bool button)
+		{
+			var holder = new GameObject("Asset_" + name);
+			holder.SetActive(false);
+			var go = new GameObject(name, typeof(RectTransform));
+			go.transform.SetParent(holder.transform, false);
+			if (button) { go.AddComponent<AppButton>(); go.AddComponent<Button>(); go.AddComponent<RawImage>(); }
+			Scenes.Add<Text>("Text", go.transform);
+			return go;
+		}
+
+		static RectTransform Rect(string name, Transform parent)
+		{
+			var go = new GameObject(name, typeof(RectTransform));
+			if (parent != null) go.transform.SetParent(parent, false);
+			return (RectTransform)go.transform;
+		}
+
+		public static void Build()
+		{
+			Engine.Prefabs["InApp/CATEGORY"] = () => Prefab("CATEGORY", false);
+			Engine.Prefabs["InApp/BUTTON_APP"] = () => Prefab("BUTTON_APP", true);
+			var root = new GameObject("Store") { tag = "ButtonAppManager" };
+			root.SetActive(false);
+			var bm = root.AddComponent<ButtonsManager>();
+			bm._s_menu = "01_Menu";
+			bm.rect_panel = Rect("Panel", root.transform);
+			bm.rect_InApps = Rect("InApps", bm.rect_panel);
+			var others = new GameObject("OtherApps_panel");
+			others.transform.SetParent(bm.rect_panel, false);
+			others.SetActive(false);
+			bm.rect_OtherApps = Rect("OtherApps", others.transform);
+			bm.go_blockInputs = new GameObject("Block_inputs");
+			bm.go_blockInputs.transform.SetParent(root.transform, false);
+			bm.go_blockInputs.SetActive(false);
+			bm.title_inapp = Scenes.Add<Text>("Title_inapp", bm.rect_InApps);
+			bm.title_otherapps = Scenes.Add<Text>("Title_otherapps", bm.rect_OtherApps);
+			var dm = bm.sc_diaporama = Scenes.Add<DiaporamaManager>("Diaporama", bm.rect_panel);
+			dm.sc_buttons = bm;
+			dm.img_diaporama_1 = Scenes.Add<Image>("Diaporama_1", dm.transform);
+			dm.img_diaporama_2 = Scenes.Add<Image>("Diaporama_2", dm.transform);
+			dm.f_TimeBetweenSwap = 1f;
+			dm.curve_fill = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			typeof(DiaporamaManager).GetField("_Ls_images", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dm, new List<string> { "diaporama_1" });
+			var li = Scenes.Add<LoadInfos>("LoadInfos", root.transform);
+			li.sc_buttons = bm;
+			li.go_otherApps_panel = others;
+			root.SetActive(true);
+		}
+
+		public static SC_parent_safety Gate(Camera cam)
+		{
+			var go = new GameObject("Parent_safety");
+			go.SetActive(false);
+			go.AddComponent<AudioSource>();
+			var g = go.AddComponent<SC_parent_safety>();
+			g._Cam = cam;
+			g._LM_buttons = ~0;
+			g._f_distance_snap = 1f;
+			g._AC_open = g._AC_close = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
+			g._AuC_clic = new AudioClip { name = "clic" };
+			g._AuC_negative = new AudioClip { name = "negative" };
+			g._AuC_positive = new AudioClip { name = "positive" };
+			g._T_anim_parent = new GameObject("Anim").transform;
+			g._T_anim_parent.SetParent(go.transform, false);
+			g._TM_info = Scenes.Add<TextMesh>("Info", go.transform);
+			g._TM_warning = Scenes.Add<TextMesh>("Warning", go.transform);
+			g._TM_question = Scenes.Add<TextMesh>("Question", g._T_anim_parent);
+			for (int i = 0; i < 5; i++)
+			{
+				var a = Scenes.Add<BoxCollider>("Answer" + i, g._T_anim_parent);
+				a.transform.position = new Vector3(-4f + 2f * i, -3f, 0f);
+				g._AT_answers[i] = a.transform;
+				g._ATM_answers[i] = a.gameObject.AddComponent<TextMesh>();
+			}
+			g._T_answer_target_pos = new GameObject("Target").transform;
+			g._T_answer_target_pos.SetParent(g._T_anim_parent, false);
+			g._T_answer_target_pos.position = new Vector3(0f, 2f, 0f);
+			g._T_black_plane = Scenes.Quad("Black_plane", go.transform).transform;
+			g._GO_to_activate = new GameObject("Shown");
+			g._GO_to_activate.transform.SetParent(go.transform, false);
+			g._T_cancel = Scenes.Add<BoxCollider>("Cancel", go.transform).transform;
+			g._T_cancel.position = new Vector3(5f, 3f, 0f);
+			return g;
+		}
+	}
+
+	public class StoreTests
+	{
+		// frames until done, within a real-time limit (WWW works on its own thread)
+		static bool Until(Func<bool> done, double seconds = 60)
+		{
+			var sw = Stopwatch.StartNew();
+			while (!done() && sw.Elapsed.TotalSeconds < seconds) Engine.Frame();
+			return done();
+		}
+
+		// the store level over the boot's main manager
+		static ButtonsManager OpenStore()
+		{
+			Engine.Scenes[StoreScene.Name] = StoreScene.Build;
+			Application.LoadLevel(StoreScene.Name);
+			Engine.Frame();
+			return GameObject.FindWithTag("ButtonAppManager").GetComponent<ButtonsManager>();
+		}
+
+		// the promo server stand-in as the proxy of the run, running or stopped; the proxy setting is restored
+		static void WithPromo(bool running, Action body)
+		{
+			var promo = new Stubs.PromoServer();
+			var old = HttpClient.DefaultProxy;
+			promo.Start();
+			try
+			{
+				HttpClient.DefaultProxy = promo.Proxy;
+				if (!running) promo.Stop();
+				body();
+			}
+			finally { HttpClient.DefaultProxy = old; promo.Stop(); }
+		}
+
+		[Fact]
+		public void Parent_gate_asks_a_sum_and_announces_right_wrong_and_cancel()
+		{
+			Host.Fresh();
+			Host.Boot();
+			Engine.Scenes["Gate"] = () => { };
+			Application.LoadLevel("Gate");
+			var cam = Scenes.Add<Camera>("Camera");
+			cam.orthographic = true;
+			cam.transform.position = new Vector3(0f, 0f, -10f);
+			var g = StoreScene.Gate(cam);
+			var source = g.GetComponent<AudioSource>();
+			bool? result = null;
+			SC_parent_safety.sec_end = s => result = s;
+			Vector2 At(Transform t) => Host.ScreenOf(t.position, cam);
+			int Ask()
+			{
+				result = null;
+				g.gameObject.SetActive(true);
+				Engine.Seconds(0.7f);
+				var m = Regex.Match(g._TM_question.text, @"^(\d) x (\d) ([+-]) (\d) = $");
+				Assert.True(m.Success, g._TM_question.text);
+				int c = int.Parse(m.Groups[4].Value);
+				int right = int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value) + (m.Groups[3].Value == "+" ? c : -c);
+				int[] answers = g._ATM_answers.Select(t => int.Parse(t.text)).ToArray();
+				Assert.Equal(5, answers.Distinct().Count());
+				Assert.Single(answers, x => x == right);
+				return Array.IndexOf(answers, right);
+			}
+			try
+			{
+				int right = Ask();
+				Assert.DoesNotContain("No Key Found", g._TM_info.text + g._TM_warning.text);
+				Vector3 start = g._AT_answers[right].position;
+				Host.Drag(At(g._AT_answers[right]), (At(g._AT_answers[right]) + At(g._T_answer_target_pos)) / 2f);
+				Engine.Seconds(0.5f);
+				Assert.Null(result);
+				Assert.Equal(start, g._AT_answers[right].position);
+				Host.Tap(At(g._T_cancel));
+				Engine.Seconds(0.8f);
+				Assert.False(result);
+				Assert.False(g.gameObject.activeSelf);
+				Assert.Equal("clic", source.lastPlayed.name);
+
+				right = Ask();
+				float maxX = 0f;
+				Host.Drag(At(g._AT_answers[(right + 1) % 5]), At(g._T_answer_target_pos));
+				Until(() => { maxX = Math.Max(maxX, g._T_anim_parent.localPosition.x); return result != null; });
+				Assert.False(result);
+				Assert.True(maxX > 0.1f);
+				Assert.Equal("negative", source.lastPlayed.name);
+
+				right = Ask();
+				Host.Drag(At(g._AT_answers[right]), At(g._T_answer_target_pos));
+				Until(() => result != null);
+				Assert.True(result);
+				Assert.False(g.gameObject.activeSelf);
+				Assert.Equal("positive", source.lastPlayed.name);
+				Assert.Empty(Engine.Exceptions);
+			}
+			finally { SC_parent_safety.sec_end = null; }
+		}
+
+		[Fact]
+		public void Store_buys_through_the_stand_in_refreshes_goes_back_and_works_offline()
+		{
+			Host.Fresh();
+			WithPromo(false, () =>
+			{
+				var main = Host.Boot();
+				var purchase = main._sc_purchase;
+				var bm = OpenStore();
+				var b = Assert.Single(bm.rect_InApps.GetComponentsInChildren<AppButton>());
+				Assert.True(Until(() => b.GetComponentInChildren<Text>().text == "Box 01"));
+				Assert.Equal("Potatoyz", bm.title_inapp.text);
+				Assert.Same(Resources.Load<Texture2D>("InApp/Icons/box01"), b.GetComponent<RawImage>().texture);
+				Assert.True(b.GetComponent<Button>().interactable);
+				Assert.True(purchase.Is_obj_locked("01"));
+				Assert.False(purchase.Is_obj_locked("00"));
+
+				b.OnClic();
+				Engine.Frame();
+				Assert.True(bm.go_blockInputs.activeSelf);
+				b.OnClic();
+				Assert.Contains("Store not ready : com.potatoyz.box01", Engine.Logs);
+				Engine.Seconds(0.6f);
+				Assert.False(bm.go_blockInputs.activeSelf);
+				Assert.Contains("Purchase failed : PaymentDeclined", Engine.Logs);
+				Assert.True(purchase.Is_obj_locked("01"));
+				Assert.True(b.GetComponent<Button>().interactable);
+
+				StoreStandIn.MarkPaid("com.potatoyz.box01");
+				b.OnClic();
+				Engine.Seconds(0.6f);
+				Assert.False(purchase.Is_obj_locked("01"));
+				Assert.False(b.GetComponent<Button>().interactable);
+				Assert.Equal(Color.gray, b.GetComponent<RawImage>().color);
+
+				var li = GameObject.Find("LoadInfos").GetComponent<LoadInfos>();
+				Assert.True(Until(() => Engine.Logs.Any(l => l.StartsWith("ERROR : "))));
+				Assert.False(li.b_loadSucceed);
+				Assert.False(li.go_otherApps_panel.activeSelf);
+				Assert.Empty(bm.rect_OtherApps.GetComponentsInChildren<AppButton>(true));
+
+				bm.BackButton();
+				Assert.True(Until(() => Application.loadedLevelName == "01_Menu" && !main.b_loading));
+				Assert.Empty(Engine.Exceptions);
+			});
+		}
+
+		[Fact]
+		public void Other_apps_and_slideshow_come_from_the_promo_server()
+		{
+			Host.Fresh();
+			WithPromo(true, () =>
+			{
+				Host.Boot();
+				var bm = OpenStore();
+				var li = GameObject.Find("LoadInfos").GetComponent<LoadInfos>();
+				AppButton[] apps = null;
+				Assert.True(Until(() => (apps = bm.rect_OtherApps.GetComponentsInChildren<AppButton>()).Length == 2 && apps.All(a => a.GetComponentInChildren<Text>().text != "")));
+				Assert.True(li.b_loadSucceed);
+				Assert.All(apps, a => Assert.True(a.GetComponent<Button>().interactable));
+				Assert.True(li.go_otherApps_panel.activeSelf);
+				Assert.Equal(new[] { "App One", "App Two" }, apps.Select(a => a.GetComponentInChildren<Text>().text));
+				Assert.Equal(new[] { 6, 7 }, apps.Select(a => a.GetComponent<RawImage>().texture.width));
+				apps[0].OnClic();
+				Assert.Equal("http://dev.studio.example/apps/one", Engine.LastURL);
+
+				var dm = bm.sc_diaporama;
+				Sprite Shown() => dm.img_diaporama_1.sprite;
+				Assert.True(Until(() => Shown() != null && Shown().texture.width == 8 && Shown().texture.height == 4));
+				dm.ClickOnPicture();
+				Assert.Equal("http://dev.studio.example/potatoyz/news", Engine.LastURL);
+				var first = Shown();
+				float t0 = Time.time;
+				Assert.True(Until(() => Shown() != first));
+				Assert.InRange(Time.time - t0, 0f, dm.f_TimeBetweenSwap + 0.02f);
+				Assert.Equal(5, Shown().texture.height);
+				dm.ClickOnPicture();
+				Assert.Equal("http://dev.studio.example/potatoyz/print", Engine.LastURL);
+				Assert.Empty(Engine.Exceptions);
+			});
+		}
+	}
+}
