@@ -1,6 +1,5 @@
-// Stand-in for Unity's assets (not Unity's code): Texture2D pixel store (bottom-left origin, PNG read through Stb, written with the BCL zlib), RenderTexture, Sprite, TextAsset, Shader, Material, Mesh.
+// Stand-in for Unity's assets (not Unity's code): Texture2D pixel store (bottom-left origin, PNG read through StbImageSharp, written through BigGustave), RenderTexture, Sprite, TextAsset, Shader, Material, Mesh.
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -70,42 +69,17 @@ namespace UnityEngine
 
 		public byte[] EncodeToPNG()
 		{
-			// rows top first, each after a filter byte 0, deflated by the BCL (Stb's writer took ~8 s per 1024 x 1024)
-			int row = m_width * 4 + 1;
-			var d = new byte[row * m_height];
+			// rows top first in PNG, bottom first here
+			var png = BigGustave.PngBuilder.Create(m_width, m_height, true);
 			for (int y = 0; y < m_height; y++)
 				for (int x = 0; x < m_width; x++)
 				{
 					Color c = m_px[(m_height - 1 - y) * m_width + x];
-					int o = y * row + 1 + x * 4;
-					d[o] = B(c.r); d[o + 1] = B(c.g); d[o + 2] = B(c.b); d[o + 3] = B(c.a);
+					png.SetPixel(new BigGustave.Pixel(B(c.r), B(c.g), B(c.b), B(c.a), false), x, y);
 				}
-			var z = new MemoryStream();
-			using (var zs = new System.IO.Compression.ZLibStream(z, System.IO.Compression.CompressionLevel.Fastest, true)) zs.Write(d);
-			var h = new byte[13];
-			BinaryPrimitives.WriteInt32BigEndian(h, m_width); BinaryPrimitives.WriteInt32BigEndian(h.AsSpan(4), m_height); h[8] = 8; h[9] = 6;
 			var ms = new MemoryStream();
-			ms.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 });
-			Chunk(ms, "IHDR", h); Chunk(ms, "IDAT", z.ToArray()); Chunk(ms, "IEND", new byte[0]);
+			png.Save(ms);
 			return ms.ToArray();
-		}
-
-		static uint[] s_crc;
-		static void Chunk(Stream s, string type, byte[] data)
-		{
-			if (s_crc == null)
-			{
-				s_crc = new uint[256];
-				for (uint n = 0; n < 256; n++) { uint c = n; for (int k = 0; k < 8; k++) c = (c & 1) != 0 ? 0xEDB88320 ^ (c >> 1) : c >> 1; s_crc[n] = c; }
-			}
-			var b = new byte[data.Length + 12];
-			BinaryPrimitives.WriteInt32BigEndian(b, data.Length);
-			Encoding.ASCII.GetBytes(type, 0, 4, b, 4);
-			data.CopyTo(b, 8);
-			uint crc = 0xFFFFFFFF;
-			for (int i = 4; i < data.Length + 8; i++) crc = s_crc[(crc ^ b[i]) & 0xFF] ^ (crc >> 8);
-			BinaryPrimitives.WriteUInt32BigEndian(b.AsSpan(data.Length + 8), ~crc);
-			s.Write(b);
 		}
 
 		public bool LoadImage(byte[] data)

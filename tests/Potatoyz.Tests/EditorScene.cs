@@ -27,8 +27,9 @@ namespace Potatoyz.Tests
 		public static SC_sticker_manager Stickers;
 		public static SC_Tuto_manager Tuto;
 		static Transform s_tpl;
-		static GameObject s_text;
 
+		// Main camera (ortho, looking down from y 9.5) sees x -6.7..6.7, z -5..5: the shown face lies at (3.5, 1), 4 x 4, in the sticker "view"
+		// (right of x 1.03, above z -2.3); face buttons at x 6.2. Mode camera, same screen, sees x 93..107: the modes' buttons and lists.
 		public static void Build()
 		{
 			var root = new GameObject("Editor");
@@ -42,8 +43,8 @@ namespace Potatoyz.Tests
 			Mode = Cam("Mode_camera", r, 100f, 9.5f);
 			Faces(r);
 			PaintModes(r);
-			Lists(r);
-			Stickers_(r);
+			ListModes(r);
+			StickerMode(r);
 			Tutorial(r);
 			Save._sc_textile_mode = Textile;
 			root.SetActive(true);
@@ -175,7 +176,6 @@ namespace Potatoyz.Tests
 			pm._T_feedback_pen = feedbackPen;
 			(pm._T_pencil, pm._T_feltpen, pm._T_bigpen, pm._T_megapen, pm._T_gigapen) = (Pens[0], Pens[1], Pens[2], Pens[3], Pens[4]);
 			pm._T_button_rubber = A(B("Rubber", pm.transform, 95f, -4.2f, U, 0.8f));
-			pm._T_button_to_size = A(B("To_size", pm.transform, 96.5f, -4.2f, U, 0.8f));
 			var wheel = B("Wheel", pm.transform, 104f, 2f, U).gameObject.AddComponent<SC_color_wheel>();
 			(wheel._sc_paint_mode, wheel._Cam_mode, wheel._T_visual, wheel._T_rotation_target) = (pm, Mode, T("Visual", wheel.transform), T("Rotation_target", wheel.transform));
 			pm._T_color_wheel = wheel.transform;
@@ -184,7 +184,6 @@ namespace Potatoyz.Tests
 			var alpha = pm._T_alpha.gameObject.AddComponent<SC_alpha_button>();
 			(alpha._Cam_mode, alpha._sc_paint_mode) = (Mode, pm);
 			pm._T_alpha_bar = Scenes.Quad("Alpha_bar", alphaParent).transform;
-			pm._AC_move_to_colors = pm._AC_move_to_size = Scenes.Bounce();
 			pm._Cam_mode = Mode;
 			pm._LM_paint_target = 1 << P;
 			pm._LM_color_sample = 1 << U;
@@ -206,11 +205,11 @@ namespace Potatoyz.Tests
 		}
 
 		// textile and special (at x 100): a virtual box at (95, 2) holds the type buttons / previews; lists show at (92.5, 1.5)
-		static void Lists(Transform r)
+		static void ListModes(Transform r)
 		{
-			var text = s_text = Scenes.Add<TextMesh>("Text", s_tpl).gameObject;
+			var text = Scenes.Add<TextMesh>("Text", s_tpl).gameObject;
 			var tm = Textile = Inactive<SC_Textile_mode>("Textile_mode", r, 100f);
-			(tm._sc_save, tm._sc_viewer, tm._Cam, tm._GO_text) = (Save, Viewer, Mode, text);
+			(tm._sc_save, tm._Cam, tm._GO_text) = (Save, Mode, text);
 			(tm._T_textile_front, tm._T_textile_back, tm._T_textile_side, tm._T_textile_bottom) = (Targets[0], Targets[1], Targets[2], Targets[3]);
 			tm._Shader_for_reset = Shader.Find("Reset");
 			tm._GO_button_fabric_type = B("Fabric_type", s_tpl, 0f, 0f, U).gameObject;
@@ -223,12 +222,13 @@ namespace Potatoyz.Tests
 			fl._GO_fabric_preview = B("Fabric_preview", s_tpl, 0f, 0f, S).gameObject;
 			fl._GO_fabric_preview.tag = "Fabric_sample";
 			fl._AC_anim_show = fl._AC_anim_hide = Scenes.Bounce();
+			fl._AuC_on = fl._AuC_off = new AudioClip { name = "list" };
 			fl._LM_virtual_box = 1 << V;
 			fl._LM_fabric_sample = 1 << S;
 			tm._GO_fabric_list = fl.gameObject;
 
 			var sm = Special = Inactive<SC_special_mode>("Special_mode", r, 100f);
-			(sm._sc_save, sm._sc_viewer, sm._Cam) = (Save, Viewer, Mode);
+			(sm._sc_save, sm._Cam) = (Save, Mode);
 			(sm._T_textile_front, sm._T_textile_back, sm._T_textile_side, sm._T_textile_bottom) = (Targets[0], Targets[1], Targets[2], Targets[3]);
 			sm._GO_special_preview = B("Special_preview", s_tpl, 0f, 0f, U).gameObject;
 			sm._T_virtual_box = Box("Virtual_box", sm.transform, -5f, 2f, V);
@@ -236,10 +236,10 @@ namespace Potatoyz.Tests
 			sm._LM_buttons = 1 << U;
 		}
 
-		static void Stickers_(Transform r)
+		static void StickerMode(Transform r)
 		{
 			var mg = Stickers = Scenes.Add<SC_sticker_manager>("Sticker_manager", r);
-			(mg._sc_save, mg._sc_viewer, mg._AC_new_sticker) = (Save, Viewer, new AudioClip { name = "new_sticker" });
+			(mg._sc_save, mg._AC_new_sticker) = (Save, new AudioClip { name = "new_sticker" });
 			mg._LM_stickers = 1 << 18 | 1 << H;
 			var hp = Scenes.Add<SC_helper>("Helper", s_tpl);
 			(hp._T_left, hp._T_right, hp._T_up, hp._T_down) = (T("Left", hp.transform), T("Right", hp.transform), T("Up", hp.transform), T("Down", hp.transform));
@@ -260,8 +260,9 @@ namespace Potatoyz.Tests
 			sl._GO_sticker_preview = B("Sticker_preview", s_tpl, 0f, 0f, S).gameObject;
 			sl._GO_sticker_preview.tag = "Sticker";
 			sl._GO_separator = sl._GO_separator_end = T("Separator", s_tpl).gameObject;
-			sl._GO_text = s_text;
+			sl._GO_text = Scenes.Add<TextMesh>("Text", s_tpl).gameObject;
 			sl._AC_anim_show = sl._AC_anim_hide = Scenes.Bounce();
+			sl._AuC_on = sl._AuC_off = new AudioClip { name = "list" };
 			sl._LM_virtual_box = 1 << V;
 			sl._LM_sticker_sample = 1 << S;
 			st._GO_sticker_list = sl.gameObject;
@@ -272,7 +273,7 @@ namespace Potatoyz.Tests
 		{
 			var tu = Tuto = Scenes.Add<SC_Tuto_manager>("Tuto", r);
 			tu._Cam = Cam("Tuto_camera", r, 500f, 20f);
-			tu._LM_buttons = 1 << U;
+			tu._LM_buttons = 1 << U; // read as the ray distance (1024) by SC_Tuto_manager.cs:119
 			tu._As_panels_name = new[] { "01", "02", "03" };
 			var panel = B("Panel", s_tpl, 0f, 0f, U);
 			panel.localScale = new Vector3(6f, 0.05f, 6f);

@@ -22,7 +22,7 @@ namespace Potatoyz.Tests
 			File.WriteAllText(Host.Data("Potas.nam"), Pota + name + "|");
 			Engine.Scenes["03_Editor"] = Build;
 			var main = Host.Boot();
-			main.Load_level("03_Editor", Pota, false);
+			main.Load_level("03_Editor", Pota);
 			Wait(main, "03_Editor");
 			return main;
 		}
@@ -46,12 +46,11 @@ namespace Potatoyz.Tests
 		static void Touches(params Touch[] t) { Engine.SetTouches(t); Engine.Frame(); }
 
 		// opens the first type's list of a list mode (textile, sticker) and waits for its opening
-		static Transform OpenList(Component mode, Transform box)
+		static void OpenList(Component mode, Transform box)
 		{
 			Activate(mode);
 			Host.Tap(OnMode(box.Cast<Transform>().First(t => t.GetComponent<SC_action_button>())));
 			Engine.Seconds(1f);
-			return box;
 		}
 
 		// holds a sticker preview until the sticker is made, then drags it to a world point of the main view and lets go
@@ -119,9 +118,9 @@ namespace Potatoyz.Tests
 			var line = Top;
 			int n = Vertices(line);
 			for (int i = 5; i <= 8; i++) Host.Touch(FaceAt(0.1f, 0.2f + 0.075f * i), Moved);
-			Host.Touch(FaceAt(0.1f, 0.8f), Ended);
 			Assert.Equal("Line", line.name);
 			Assert.True(Vertices(line) > n);
+			Host.Touch(FaceAt(0.1f, 0.8f), Ended);
 			Assert.Equal(4, Save.i_nb_obj);
 			Engine.Seconds(0.5f);
 			Assert.True(Quaternion.Angle(Quaternion.Euler(0f, 30f, 0f), Viewer._T_model.localRotation) < 1f); // Front_left
@@ -194,8 +193,8 @@ namespace Potatoyz.Tests
 		public void Textile_one_button_per_type_opens_its_list_and_a_pattern_adds_a_layer_of_the_current_face()
 		{
 			Open();
-			var box = OpenList(Textile, Textile._T_virtual_box);
-			Assert.Equal(Resources.LoadAll("Fabrics_type").Length, box.Cast<Transform>().Count(t => t.GetComponent<SC_action_button>()));
+			OpenList(Textile, Textile._T_virtual_box);
+			Assert.Equal(Resources.LoadAll("Fabrics_type").Length, Textile._T_virtual_box.Cast<Transform>().Count(t => t.GetComponent<SC_action_button>()));
 			var white = Child(Textile.GetComponentInChildren<SC_fabric_list>()._T_virtual_box, "White");
 			float y = Save.f_current_y;
 			Host.Tap(OnMode(white));

@@ -102,7 +102,8 @@ namespace Potatoyz.Tests
 			}
 			Assert.Equal("T_Room", Application.loadedLevelName);
 			Assert.Equal(1f, alphaAtLoad);
-			Assert.True(main._GO_load_screen.activeInHierarchy == false && back.color.a == 0f);
+			Assert.False(main._GO_load_screen.activeSelf);
+			Assert.Equal(0f, back.color.a);
 			Assert.Equal(0, potasAtLoad);
 			Assert.True(turns > 30);
 			Assert.False(pota);

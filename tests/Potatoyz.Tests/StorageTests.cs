@@ -9,7 +9,7 @@ namespace Potatoyz.Tests
 	public class StorageTests
 	{
 		// an image file in the data folder, as an earlier run of the game left it
-		internal static void Png(string file, Color c, int size = 4)
+		static void Png(string file, Color c, int size = 4)
 		{
 			var t = new Texture2D(size, size);
 			t.SetPixels(Enumerable.Repeat(c, size * size).ToArray());
@@ -23,7 +23,7 @@ namespace Potatoyz.Tests
 			return t;
 		}
 
-		internal static readonly Color Red = new Color(1f, 0f, 0f, 1f), Green = new Color(0f, 1f, 0f, 1f), Blue = new Color(0f, 0f, 1f, 1f);
+		static readonly Color Red = new Color(1f, 0f, 0f, 1f), Green = new Color(0f, 1f, 0f, 1f), Blue = new Color(0f, 0f, 1f, 1f);
 		static Color Shade(int k) { return new Color(k / 255f, 0f, 1f, 1f); }
 
 		[Fact]
