@@ -13,6 +13,7 @@ namespace UnityEngine
 		static List<(Object obj, float time)> s_destroys = new List<(Object, float)>();
 		static List<(float time, Action act)> s_later = new List<(float, Action)>();
 		static float s_fixedAccumulator;
+		static string s_tempData;
 		internal static event Action ResetHooks;
 
 		/// <summary>Scene builders that Application.LoadLevel runs, by level name.</summary>
@@ -44,7 +45,8 @@ namespace UnityEngine
 			LastURL = null; s_fixedAccumulator = 0f;
 			DeltaTime = 1f / 60f; ScreenWidth = 1024; ScreenHeight = 768;
 			Language = SystemLanguage.English; Acceleration = new Vector3(0f, -1f, 0f);
-			PersistentDataPath = Path.Combine(Path.GetTempPath(), "potatoyz-" + Guid.NewGuid().ToString("N"));
+			if (s_tempData != null && Directory.Exists(s_tempData)) Directory.Delete(s_tempData, true);
+			PersistentDataPath = s_tempData = Path.Combine(Path.GetTempPath(), "potatoyz-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(PersistentDataPath);
 			s_nextTouches = new Touch[0];
 			Time.Reset(); Input.Reset(); PlayerPrefs.s_values.Clear(); QualitySettings.Reset();
