@@ -95,7 +95,9 @@ namespace Potatoyz.Tests
 			Assert.True(main.Tex_exists("potatoyb01p05.toy"));
 			Assert.Empty(Engine.Exceptions);
 
-			string data = Engine.PersistentDataPath;
+			string data = Path.Combine(Path.GetTempPath(), "potatoyz-next-start");
+			if (Directory.Exists(data)) Directory.Delete(data, true);
+			Directory.Move(Engine.PersistentDataPath, data);
 			Engine.Reset();
 			Engine.Quiet = true;
 			Engine.PersistentDataPath = data;
