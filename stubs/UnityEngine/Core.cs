@@ -317,7 +317,6 @@ namespace UnityEngine
 				if (this is MonoBehaviour m && m_gameObject != null && m_gameObject.activeInHierarchy && m.m_awoken) m.Call(value ? "OnEnable" : "OnDisable");
 			}
 		}
-		public bool isActiveAndEnabled { get { return m_enabled && m_gameObject.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -369,8 +368,6 @@ namespace UnityEngine
 		public void StopCoroutine(IEnumerator routine) { foreach (var c in m_coroutines.ToArray()) if (c.m_routine == routine) c.Stop(); }
 		public void StopCoroutine(Coroutine routine) { routine?.Stop(); }
 		public void StopAllCoroutines() { foreach (var c in m_coroutines.ToArray()) c.Stop(); }
-		public void Invoke(string method, float time) { Engine.Later(time, () => { if (this && gameObject.activeInHierarchy) Call(method); }); }
-		public static void print(object o) { Debug.Log(o); }
 	}
 
 	public class YieldInstruction { }

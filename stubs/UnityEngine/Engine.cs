@@ -227,7 +227,6 @@ namespace UnityEngine
 			s_up = t[0].phase == TouchPhase.Ended || t[0].phase == TouchPhase.Canceled;
 			s_held = !s_up;
 		}
-		public static Touch GetTouch(int i) { return touches[i]; }
 		public static bool GetMouseButtonDown(int b) { return b == 0 && s_down; }
 		public static bool GetMouseButton(int b) { return b == 0 && s_held; }
 		public static bool GetMouseButtonUp(int b) { return b == 0 && s_up; }
