@@ -1,4 +1,5 @@
 // Scene builder of the home menu ("01_Menu") for the Unity stand-in.
+using System.Linq;
 using System.Reflection;
 using UnityEngine;
 
@@ -12,7 +13,6 @@ namespace Potatoyz.Example
 		// the home menu: a camera straight down on the box floor (y 0); the tutorial and parent gate under an orthographic UI camera at x 100
 		public static void Menu()
 		{
-			void Set(object o, string field, object v) { o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v); }
 			AnimationCurve Line() => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
 			{
@@ -174,6 +174,92 @@ namespace Potatoyz.Example
 
 			menu._s_level_editor = "03_Editor";
 			menu._s_level_store = "04_Store";
+			Toys(cam, menu.transform);
+		}
+
+		// the box's toys: bumper, catapult, explosives and their manager, hatch, lights, a wall that pushes potas down, Halloween notice, bubble text
+		static void Toys(Camera cam, Transform menu)
+		{
+			AnimationCurve Line() => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			Transform At(string name, Vector3 pos, Transform parent = null, float angle = 0f)
+			{
+				var t = new GameObject(name).transform;
+				t.SetParent(parent, false);
+				t.position = pos;
+				t.rotation = Quaternion.Euler(0f, 0f, angle);
+				return t;
+			}
+			T Solid<T>(string name, Vector3 pos, Transform parent = null) where T : Component
+			{
+				var c = Add<T>(name, parent);
+				c.transform.position = pos;
+				c.gameObject.AddComponent<BoxCollider>();
+				return c;
+			}
+			var prefabs = new GameObject("Toy_prefabs");
+			prefabs.SetActive(false);
+
+			var bumper = Solid<SC_bumper>("Bumper", new Vector3(2.5f, 0.5f, 2.5f));
+			Set(bumper, "_AnC_bounce", Line());
+			var cat = Solid<SC_catapult>("Catapult", new Vector3(-1.5f, 0.5f, 3f));
+			Set(cat, "_T_close", At("Catapult_close", cat.transform.position, cat.transform));
+			Set(cat, "_T_open", At("Catapult_open", cat.transform.position, cat.transform, 60f));
+			Set(cat, "_Rigid", Add<Rigidbody>("Catapult_arm", cat.transform));
+			Set(cat, "_AnC_open", Line());
+			Set(cat, "_AnC_close", Line());
+			Solid<SC_collision_force>("Wall", new Vector3(0f, 0.5f, -5.5f)).transform.localScale = new Vector3(12f, 1f, 0.2f);
+
+			// explosives pop one by one at the left wall
+			var bomb = new GameObject("Bomb", typeof(BoxCollider), typeof(Rigidbody));
+			bomb.transform.SetParent(prefabs.transform);
+			bomb.AddComponent<SC_explosive>();
+			var boom = new GameObject("Boom");
+			boom.transform.SetParent(prefabs.transform);
+			var explosives = new GameObject("Explosives");
+			explosives.SetActive(false);
+			var mgr = explosives.AddComponent<SC_explosive_manager>();
+			Set(mgr, "_AGO_explosive_prefabs", new[] { bomb });
+			Set(mgr, "_GO_particles", boom);
+			Set(mgr, "_AT_pop_pos", new[] { -4.5f, -1.5f, 1.5f, 4.5f }.Select(z => At("Pop", new Vector3(-6f, 0.5f, z), explosives.transform)).ToArray());
+			Set(mgr, "_T_explosives_parent", explosives.transform);
+			explosives.SetActive(true);
+
+			// the hatch opens for a pota held over it and swallows it when it is let go
+			var hatch = new GameObject("Hatch");
+			hatch.SetActive(false);
+			hatch.transform.position = new Vector3(-4f, 1f, 0.5f);
+			var box = hatch.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f, 4f, 2f);
+			var ht = hatch.AddComponent<SC_helper_trigger>();
+			ht._T_hole_pos = At("Hole", new Vector3(-4f, -1f, 0.5f), hatch.transform);
+			ht._T_hatch = Add<Rigidbody>("Hatch_lid", hatch.transform).transform;
+			ht._T_hatch_open = At("Hatch_open", Vector3.zero, hatch.transform, 90f);
+			ht._T_hatch_close = At("Hatch_close", Vector3.zero, hatch.transform);
+			ht._AnC_open = ht._AnC_close = ht._AnC_open_idle = ht._AnC_close_idle = Line();
+			hatch.SetActive(true);
+
+			// lights on while a pota lies in their corner
+			var lights = new GameObject("Lights");
+			lights.SetActive(false);
+			lights.transform.position = new Vector3(3f, 1f, -2.5f);
+			box = lights.AddComponent<BoxCollider>();
+			box.isTrigger = true;
+			box.size = new Vector3(2f, 4f, 1f);
+			var ml = lights.AddComponent<SC_menu_lights>();
+			Set(ml, "_AGO_activate", new[] { At("Lamp", lights.transform.position, lights.transform).gameObject });
+			Set(ml, "_AGO_deactivate", new[] { At("Dark", lights.transform.position, lights.transform).gameObject });
+			lights.SetActive(true);
+
+			// the Halloween notice (once) and the bubble text
+			var hw = Add<SC_info_halloween>("Halloween");
+			var exit = At("Halloween_exit", new Vector3(2.5f, 5f, -2f), hw.transform);
+			exit.gameObject.AddComponent<BoxCollider>();
+			Set(hw, "_T_button_exit", exit);
+			Set(hw, "_Cam", cam);
+			Set(hw, "_ARenders", new[] { Quad("Halloween_poster", hw.transform).GetComponent<Renderer>() });
+			var bubble = Add<SC_bubble_text>("Bubble", menu);
+			At("Bubble_letter", bubble.transform.position, bubble.transform);
 		}
 	}
 }

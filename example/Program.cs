@@ -1,7 +1,8 @@
-// The start: plays the host's part for Potatoyz on the Unity stand-in. Builds the boot scene, runs about
-// ten seconds of frames, quits, and prints the data folder and the potas' names.
+// The start: plays the host's part for Potatoyz on the Unity stand-in. Serves the promo server stand-in to the run,
+// builds the boot scene, runs about ten seconds of frames, quits, and prints the data folder and the potas' names.
 using System;
 using System.IO;
+using System.Net.Http;
 using UnityEngine;
 
 namespace Potatoyz.Example
@@ -11,6 +12,9 @@ namespace Potatoyz.Example
 		public static int Main(string[] args)
 		{
 			Engine.Reset();
+			var promo = new Stubs.PromoServer();
+			promo.Start();
+			HttpClient.DefaultProxy = promo.Proxy;
 			if (args.Length > 0) { Engine.PersistentDataPath = Path.GetFullPath(args[0]); Directory.CreateDirectory(args[0]); }
 			Scenes.Register();
 			Scenes.Boot();

@@ -1,5 +1,6 @@
 // Scene builders for the Unity stand-in: each makes the objects of a level and sets their fields as the scene would.
 using System.Collections.Generic;
+using System.Reflection;
 using static SC_purchase_manager;
 using UnityEngine;
 
@@ -13,7 +14,15 @@ namespace Potatoyz.Example
 		{
 			Engine.Scenes["00_Intro"] = Intro;
 			Engine.Scenes["01_Menu"] = Menu;
+			Engine.Scenes["02_3D"] = Print;
+			Engine.Scenes["03_Editor"] = EditorScene.Build;
+			Engine.Scenes["04_Store"] = Store;
+			Engine.Prefabs["InApp/CATEGORY"] = () => Prefab("CATEGORY", false);
+			Engine.Prefabs["InApp/BUTTON_APP"] = () => Prefab("BUTTON_APP", true);
 		}
+
+		// a serialized private field, set as the scene would
+		public static void Set(object o, string field, object v) { o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v); }
 
 		public static GameObject Quad(string name, Transform parent = null)
 		{

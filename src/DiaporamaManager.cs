@@ -70,6 +70,7 @@ public class DiaporamaManager : MonoBehaviour {
 		this.list_img.Insert(0, new diaporama_obj(null, this.defaultImage));
 
 		// Start diaporama
+		StopCoroutine("Diaporama");
 		StartCoroutine("Diaporama", false);
 
 	}

@@ -56,6 +56,7 @@ public class SC_fill_mode : MonoBehaviour
         {
             if (Input.GetMouseButtonDown(0) && Input.touches.Length <= 1)
             {
+                _b_can_fill = false;
                 _R = Camera.main.ScreenPointToRay(Input.mousePosition);
                 if (Physics.Raycast(_R, out _RH, 10, _LM_overlay))
                 {

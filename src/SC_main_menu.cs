@@ -45,7 +45,7 @@ public class SC_main_menu : MonoBehaviour {
 		_Asc_boxes[_sc_main.i_box_index].Show_box_instant();
 
 		if(PlayerPrefs.GetInt("show_tuto_start", 1) == 1){
-			_sc_tuto.Start_tuto(false);
+			_sc_tuto.Start_tuto(true);
 		}
 
 		StartCoroutine(Load_potas());

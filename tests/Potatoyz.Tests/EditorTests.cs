@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 using Potatoyz.Example;
-using static Potatoyz.Tests.EditorScene;
+using static Potatoyz.Example.EditorScene;
 using static UnityEngine.TouchPhase;
 
 namespace Potatoyz.Tests
@@ -13,14 +13,13 @@ namespace Potatoyz.Tests
 		const string Pota = "potatoyb00p00.toy";
 
 		// a data folder holding one small pota (and Pota.def, so the boot encodes no 1024 image), then the boot and the editor entered with that pota
-		static SC_potatoy_main_manager Open(Texture2D pota = null, string name = "")
+		internal static SC_potatoy_main_manager Open(Texture2D pota = null, string name = "")
 		{
 			Host.Fresh();
 			byte[] png = (pota ?? Scenes.Blank(64, 64)).EncodeToPNG();
 			File.WriteAllBytes(Host.Data("Pota.def"), png);
 			File.WriteAllBytes(Host.Data(Pota), png);
 			File.WriteAllText(Host.Data("Potas.nam"), Pota + name + "|");
-			Engine.Scenes["03_Editor"] = Build;
 			var main = Host.Boot();
 			main.Load_level("03_Editor", Pota);
 			Wait(main, "03_Editor");
@@ -33,7 +32,7 @@ namespace Potatoyz.Tests
 			Engine.Frames(2);
 		}
 
-		static void Activate(Component mode) { mode.gameObject.SetActive(true); Engine.Frame(); }
+		internal static void Activate(Component mode) { mode.gameObject.SetActive(true); Engine.Frame(); }
 		static Vector2 OnMain(Vector3 p) => Host.ScreenOf(p, Main);
 		static Vector2 OnMode(Transform t) => Host.ScreenOf(t.position, Mode);
 		static Vector2 FaceAt(float u, float v) => OnMain(new Vector3(1.5f + 4f * u, 0f, -1f + 4f * v));
@@ -179,10 +178,10 @@ namespace Potatoyz.Tests
 			for (int y = 0; y < 64; y++) tex.SetPixel(32, y, Color.black);
 			Activate(Fill);
 			Host.Tap(OnMode(Fill.transform.GetChild(2))); // colour 1 (child 0 is the feedback)
-			Host.Tap(FaceAt(0.9f, 0.5f)); // under the overlay's opaque quarter
-			Assert.Equal(Color.white, tex.GetPixel(58, 32));
 			Host.Tap(FaceAt(0.25f, 0.5f));
 			Assert.Equal(Colors[1], tex.GetPixel(0, 0));
+			Host.Tap(FaceAt(0.9f, 0.5f)); // under the overlay's opaque quarter, after a fill
+			Assert.Equal(Color.white, tex.GetPixel(58, 32));
 			Assert.Equal(Colors[1], tex.GetPixel(31, 63));
 			Assert.Equal(Color.black, tex.GetPixel(32, 10));
 			Assert.Equal(Color.white, tex.GetPixel(33, 10));

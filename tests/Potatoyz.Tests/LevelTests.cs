@@ -7,7 +7,6 @@ namespace Potatoyz.Tests
 	// levels only these tests use
 	public static class LevelScenes
 	{
-		public static SC_load_scene_button Button;
 		public static GameObject Loader;
 		public static int Others;
 
@@ -23,32 +22,6 @@ namespace Potatoyz.Tests
 				Loader.SetActive(false);
 				Loader.AddComponent<SC_load_scene_OnEnable>()._s_level_to_load = "T_Room";
 			};
-			Engine.Scenes["T_Button"] = LoadButton;
-		}
-
-		// a quit button with its question: cancel and confirm
-		static void LoadButton()
-		{
-			var cam = Scenes.Add<Camera>("Camera");
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			var go = Scenes.Quad("Quit_button");
-			go.transform.position = new Vector3(-3f, 1f, 0f);
-			go.AddComponent<BoxCollider>();
-			go.GetComponent<Renderer>().material.mainTexture = Scenes.Blank(2, 2, "start");
-			Button = go.AddComponent<SC_load_scene_button>();
-			Button._Cam = cam;
-			Button._s_level = "T_Room";
-			Button._LM = -1;
-			Button._T2D_pressed = Scenes.Blank(2, 2, "pressed");
-			Button._AC_sound = new AudioClip { name = "click" };
-			Button._GO_confirm_quit = new GameObject("Confirm_quit");
-			Button._T_cancel = Scenes.Quad("Cancel", Button._GO_confirm_quit.transform).transform;
-			Button._T_cancel.position = new Vector3(1f, -2f, 0f);
-			Button._T_cancel.gameObject.AddComponent<BoxCollider>();
-			Button._T_confirm = Scenes.Quad("Confirm", Button._GO_confirm_quit.transform).transform;
-			Button._T_confirm.position = new Vector3(3f, -2f, 0f);
-			Button._T_confirm.gameObject.AddComponent<BoxCollider>();
-			Button._GO_confirm_quit.SetActive(false);
 		}
 	}
 
@@ -118,11 +91,10 @@ namespace Potatoyz.Tests
 		}
 
 		[Fact]
-		public void The_load_button_asks_first_then_cancel_closes_the_question_and_confirm_loads_its_level()
+		public void The_editor_quit_button_asks_first_then_cancel_closes_the_question_and_confirm_goes_back_to_the_menu()
 		{
-			var main = Boot();
-			Enter(main, "T_Button");
-			var b = LevelScenes.Button;
+			var main = EditorTests.Open();
+			var b = EditorScene.Quit;
 			var mat = b.GetComponent<Renderer>().material;
 			var start = mat.mainTexture;
 			Host.Tap(Host.ScreenOf(b.transform.position, b._Cam));
@@ -132,7 +104,7 @@ namespace Potatoyz.Tests
 			Assert.False(b._GO_confirm_quit.activeSelf);
 			Assert.Same(start, mat.mainTexture);
 			Engine.Frames(5);
-			Assert.Equal("T_Button", Application.loadedLevelName);
+			Assert.Equal("03_Editor", Application.loadedLevelName);
 			Assert.False(main.b_loading);
 
 			Host.Tap(Host.ScreenOf(b.transform.position, b._Cam));
@@ -140,7 +112,7 @@ namespace Potatoyz.Tests
 			Assert.False(b._GO_confirm_quit.activeSelf);
 			Assert.True(main.b_loading);
 			Assert.Contains(b._AC_sound, main.GetComponentInChildren<AudioSource>().played);
-			Wait(main, "T_Room");
+			Wait(main, "01_Menu");
 			Assert.Empty(Engine.Exceptions);
 		}
 

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Potatoyz.Example;
 using Xunit;
@@ -31,15 +30,6 @@ namespace Potatoyz.Tests
 			return Host.Boot();
 		}
 
-		static void Set(object o, string field, object v) { o.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(o, v); }
-		static AnimationCurve Curve() { return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)); }
-		static Transform At(string name, Vector3 pos, Quaternion rot = default(Quaternion))
-		{
-			var t = new GameObject(name).transform;
-			t.position = pos;
-			t.rotation = rot.w == 0f ? Quaternion.identity : rot;
-			return t;
-		}
 		static GameObject[] Potas() { return GameObject.FindGameObjectsWithTag("Potatoy"); }
 		static GameObject Pota(int k) { return Potas().FirstOrDefault(g => g.name == "potatoyb00p0" + k + ".toy"); }
 		static SC_main_menu MainMenu() { return GameObject.FindGameObjectWithTag("Menu_manager").GetComponent<SC_main_menu>(); }
@@ -98,7 +88,6 @@ namespace Potatoyz.Tests
 		public void A_pota_dropped_in_the_delete_trigger_is_gone_and_one_dropped_in_the_edit_trigger_opens_the_editor_on_it()
 		{
 			var main = Menu(3);
-			Engine.Scenes["03_Editor"] = () => new GameObject("Editor");
 			Host.Drag(OnScreen(Pota(0).transform.position), Flying(GameObject.Find("Trigger_delete").transform.position), 20);
 			Assert.Null(Pota(0));
 			Assert.Equal(2, Potas().Length);
@@ -117,7 +106,6 @@ namespace Potatoyz.Tests
 		{
 			Host.Fresh();
 			PlayerPrefs.SetInt("show_tuto_start", 0);
-			Engine.Scenes["04_Store"] = () => new GameObject("Store");
 			Png("potatoyb00p00.toy", Cols[0]);
 			Png("potatoyb02p00.toy", Cols[1]);
 			Png("potatoyb02p03.toy", Cols[2]);
@@ -161,27 +149,26 @@ namespace Potatoyz.Tests
 		}
 
 		[Fact]
-		public void Bumper_catapult_explosives_and_impacts_answer_the_collisions_the_physics_sends()
+		public void Bumper_catapult_explosives_wall_and_impacts_answer_the_collisions_the_physics_sends()
 		{
 			Menu(3);
 			var fx = Fx();
 			var p = Pota(0);
 			var rb = p.GetComponent<Rigidbody>();
-			var bumper = Scenes.Add<SC_bumper>("Bumper");
-			bumper.transform.position = p.transform.position + Vector3.right;
-			Set(bumper, "_AnC_bounce", Curve());
-			var cat = Scenes.Add<SC_catapult>("Catapult");
-			Transform arm = Scenes.Add<Rigidbody>("Arm").transform, open = At("Open", Vector3.zero, Quaternion.Euler(0f, 0f, 60f)), close = At("Close", Vector3.zero);
-			Set(cat, "_T_close", close); Set(cat, "_T_open", open); Set(cat, "_Rigid", arm.GetComponent<Rigidbody>());
-			Set(cat, "_AnC_open", Curve()); Set(cat, "_AnC_close", Curve());
-			Engine.Frame();
+			var bumper = GameObject.Find("Bumper");
+			var cat = GameObject.Find("Catapult");
+			Transform arm = GameObject.Find("Catapult_arm").transform, open = GameObject.Find("Catapult_open").transform, close = GameObject.Find("Catapult_close").transform;
 
-			Vector3 contact = p.transform.position + Vector3.right * 0.5f;
+			Vector3 contact = bumper.transform.position + Vector3.left * 0.5f;
 			bumper.SendMessage("OnCollisionEnter", new Collision(p.GetComponent<Collider>(), Vector3.left * 3f, new ContactPoint(contact, Vector3.left)));
 			Assert.Equal(new Vector3(-2.5f, 0f, 0f), rb.velocity);
 			Assert.Equal("bump00", fx.lastPlayed.name);
 			p.SendMessage("OnCollisionEnter", new Collision(null, Vector3.left * 3f, new ContactPoint(contact, Vector3.left)));
 			Assert.Equal("pota_impact00", fx.lastPlayed.name);
+			// the wall pushes down a pota that is not already falling
+			var wall = GameObject.Find("Wall");
+			for (int i = 0; i < 2; i++) wall.SendMessage("OnCollisionEnter", new Collision(p.GetComponent<Collider>(), Vector3.zero));
+			Assert.Equal(new Vector3(-2.5f, -2f, 0f), rb.velocity);
 
 			cat.SendMessage("OnCollisionEnter", new Collision());
 			Engine.Seconds(1.1f);
@@ -191,18 +178,7 @@ namespace Potatoyz.Tests
 			Assert.True(Quaternion.Angle(arm.rotation, close.rotation) < 1f);
 
 			// explosives pop one by one, at most 4; a hard hit explodes one and pushes what is near, a soft one does nothing
-			var holder = new GameObject("Assets");
-			holder.SetActive(false);
-			var bomb = new GameObject("Bomb", typeof(BoxCollider), typeof(Rigidbody));
-			bomb.transform.SetParent(holder.transform);
-			bomb.AddComponent<SC_explosive>();
-			var mgr = Scenes.Add<SC_explosive_manager>("Explosives");
-			Set(mgr, "_AGO_explosive_prefabs", new[] { bomb });
-			var boom = new GameObject("Boom");
-			boom.transform.SetParent(holder.transform);
-			Set(mgr, "_GO_particles", boom);
-			Set(mgr, "_AT_pop_pos", Enumerable.Range(0, 4).Select(k => At("Pop" + k, new Vector3(-6f, 0.5f, 3f * k - 4.5f))).ToArray());
-			Set(mgr, "_T_explosives_parent", mgr.transform);
+			var mgr = SC_explosive_manager.INSTANCE;
 			Engine.Seconds(16f);
 			var live = mgr.GetComponentsInChildren<SC_explosive>();
 			Assert.Equal(4, live.Length);
@@ -226,37 +202,14 @@ namespace Potatoyz.Tests
 		{
 			Menu(3);
 			var fx = Fx();
-			var h = new GameObject("Hatch");
-			h.SetActive(false);
-			h.transform.position = new Vector3(-4f, 1f, 0.5f);
-			var box = h.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(2f, 4f, 2f);
-			var ht = h.AddComponent<SC_helper_trigger>();
-			ht._T_hole_pos = At("Hole", new Vector3(-4f, -1f, 0.5f));
-			ht._T_hatch = Scenes.Add<Rigidbody>("Lid").transform;
-			ht._T_hatch_open = At("Open", Vector3.zero, Quaternion.Euler(0f, 0f, 90f));
-			ht._T_hatch_close = At("Close", Vector3.zero);
-			ht._AnC_open = ht._AnC_close = ht._AnC_open_idle = ht._AnC_close_idle = Curve();
-			h.SetActive(true);
-
-			var lights = new GameObject("Lights");
-			lights.SetActive(false);
-			lights.transform.position = new Vector3(3f, 1f, -2.5f);
-			box = lights.AddComponent<BoxCollider>();
-			box.isTrigger = true;
-			box.size = new Vector3(2f, 4f, 1f);
-			var ml = lights.AddComponent<SC_menu_lights>();
-			GameObject lamp = new GameObject("Lamp"), dark = new GameObject("Dark");
-			Set(ml, "_AGO_activate", new[] { lamp });
-			Set(ml, "_AGO_deactivate", new[] { dark });
-			lights.SetActive(true);
-			Engine.Frame();
+			var ht = GameObject.Find("Hatch").GetComponent<SC_helper_trigger>();
+			var lights = GameObject.Find("Lights").transform;
+			GameObject lamp = lights.GetChild(0).gameObject, dark = lights.GetChild(1).gameObject;
 			Assert.False(lamp.activeSelf);
 
 			var p = Pota(0);
 			var rb = p.GetComponent<Rigidbody>();
-			Vector2 over = Flying(h.transform.position);
+			Vector2 over = Flying(ht.transform.position);
 			Host.Touch(OnScreen(p.transform.position), TouchPhase.Began);
 			Hold(over, 0.6f);
 			Assert.True(Quaternion.Angle(ht._T_hatch.rotation, ht._T_hatch_open.rotation) < 1f);
@@ -271,49 +224,36 @@ namespace Potatoyz.Tests
 			// a pota the physics moves into the lights' trigger and out again
 			var q = Pota(1).transform;
 			Vector3 back = q.position;
-			q.position = lights.transform.position;
+			q.position = lights.position;
 			Engine.Frames(3);
 			Assert.True(lamp.activeSelf && !dark.activeSelf);
-			Assert.Equal("light_on00", fx.lastPlayed.name);
+			Assert.True(Played(fx, "light_on00"));
 			q.position = back;
 			Engine.Frames(3);
 			Assert.True(!lamp.activeSelf && dark.activeSelf);
-			Assert.Equal("light_off00", fx.lastPlayed.name);
+			Assert.True(Played(fx, "light_off00"));
 			Assert.Empty(Engine.Exceptions);
 		}
 
 		[Fact]
 		public void The_Halloween_notice_shows_on_the_first_start_only_and_the_bubble_text_goes_after_3_seconds()
 		{
-			Menu(1);
-			Transform exit = null;
-			SC_info_halloween Notice()
-			{
-				var hw = Scenes.Add<SC_info_halloween>("Halloween");
-				exit = Scenes.Add<BoxCollider>("Exit", hw.transform).transform;
-				exit.position = new Vector3(2.5f, 5f, -2f);
-				var poster = Scenes.Quad("Poster", hw.transform).GetComponent<Renderer>();
-				Set(hw, "_T_button_exit", exit); Set(hw, "_Cam", Camera.main); Set(hw, "_ARenders", new[] { poster });
-				return hw;
-			}
-			var first = Notice();
-			Engine.Frame();
-			Assert.True(first);
+			var main = Menu(1);
+			var notice = GameObject.Find("Halloween");
+			Assert.True(notice);
 			Assert.Equal(1, PlayerPrefs.GetInt("Info_Halloween"));
-			Host.Tap(OnScreen(exit.position));
+			Host.Tap(OnScreen(GameObject.Find("Halloween_exit").transform.position));
 			Engine.Seconds(0.5f);
-			Assert.True(first && first.GetComponentInChildren<Renderer>().sharedMaterial.color.a < 0.7f);
+			Assert.True(notice && notice.GetComponentInChildren<Renderer>().sharedMaterial.color.a < 0.7f);
 			Engine.Seconds(0.6f);
-			Assert.False(first);
-			var second = Notice();
-			Engine.Frames(2);
-			Assert.False(second);
+			Assert.False(notice);
+			main.Load_level("01_Menu");
+			Until(() => !main.b_loading, 8f);
+			Assert.Null(GameObject.Find("Halloween"));
 
-			var bubble = new GameObject("Bubble");
+			var bubble = MainMenu().GetComponentsInChildren<SC_bubble_text>(true)[0].gameObject;
+			var letter = bubble.transform.GetChild(0).gameObject;
 			bubble.SetActive(false);
-			var letter = new GameObject("B");
-			letter.transform.SetParent(bubble.transform);
-			bubble.AddComponent<SC_bubble_text>();
 			bubble.SetActive(true);
 			Engine.Seconds(0.1f);
 			Assert.False(letter.activeSelf);
@@ -334,9 +274,12 @@ namespace Potatoyz.Tests
 			var rb = Pota(0).GetComponent<Rigidbody>();
 			Engine.Seconds(1.5f);
 			Assert.True(tuto.b_activated);
+			Assert.True(tuto._T_Dontshow.gameObject.activeSelf);
 			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Began);
 			Assert.False(rb.isKinematic);
 			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Ended);
+			Host.Tap(Host.ScreenOf(tuto._T_Dontshow.position, tuto._Cam));
+			Assert.Equal(0, PlayerPrefs.GetInt("show_tuto_start"));
 			Host.Tap(Host.ScreenOf(tuto._T_button_exit_tuto.position, tuto._Cam));
 			Engine.Seconds(1.5f);
 			Assert.False(tuto.b_activated);
@@ -344,10 +287,6 @@ namespace Potatoyz.Tests
 			Assert.True(rb.isKinematic);
 			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Ended);
 
-			tuto.Start_tuto(true);
-			Engine.Frame();
-			Host.Tap(Host.ScreenOf(tuto._T_Dontshow.position, tuto._Cam));
-			Assert.Equal(0, PlayerPrefs.GetInt("show_tuto_start"));
 			main.Load_level("01_Menu");
 			Until(() => !tuto && !main.b_loading, 8f);
 			Assert.False(tuto);

@@ -1,77 +1,22 @@
-// Photo (job 18): the wheel chooses the background and throws the old one out; the preview turns by touch.
+// Photo (job 18), a mode of the editor: the wheel chooses the background and throws the old one out; the preview turns by touch.
 using System.Collections.Generic;
 using System.Linq;
-using Potatoyz.Example;
 using UnityEngine;
 using Xunit;
+using static Potatoyz.Example.EditorScene;
 
 namespace Potatoyz.Tests
 {
-	// the photo scene: a photo camera, the wheel under an orthographic camera, the background prefab, the turning preview
-	public static class PhotoScene
-	{
-		public const int WheelLayer = 9, BoxLayer = 10;
-
-		public static SC_photo Build()
-		{
-			var cam = Scenes.Add<Camera>("Cam_photo");
-			cam.transform.position = new Vector3(0f, 0f, -100f);
-			var ui = Scenes.Add<Camera>("Cam_mode");
-			ui.orthographic = true;
-			ui.transform.position = new Vector3(100f, 0f, -10f);
-
-			var holder = new GameObject("Prefabs");
-			holder.SetActive(false);
-			var bg = Scenes.Quad("Background", holder.transform);
-			bg.AddComponent<SC_background>()._AC_anim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-
-			var go = new GameObject("Photo_manager");
-			go.SetActive(false);
-			var photo = go.AddComponent<SC_photo>();
-			var wheel = Scenes.Add<SC_photo_wheel>("Wheel");
-			wheel.gameObject.layer = WheelLayer;
-			wheel.transform.position = new Vector3(100f, -3f, 0f);
-			wheel.gameObject.AddComponent<BoxCollider>().size = new Vector3(14f, 2f, 1f);
-			wheel._sc_photo = photo;
-			wheel._Cam_mode = ui;
-			wheel._T_visual = new GameObject("Visual").transform;
-			wheel._T_rotation_target = new GameObject("Rotation_target").transform;
-			wheel._T_rotation_quad = new GameObject("Rotation_quad").transform;
-			foreach (var t in new[] { wheel._T_visual, wheel._T_rotation_target, wheel._T_rotation_quad }) t.SetParent(wheel.transform, false);
-			wheel._i_nb = 4;
-			photo._sc_wheel = wheel;
-			photo._Cam = ui;
-			photo._LM_wheel = 1 << WheelLayer;
-			photo._Cam_photo = cam;
-			photo._GO_background = bg;
-			photo._AT2D_backgrounds = Enumerable.Range(0, 4).Select(i => Scenes.Blank(4, 4, "bg" + i)).ToArray();
-			go.SetActive(true);
-
-			var pv = Scenes.Add<SC_bg_preview>("Preview");
-			pv._Cam_raycast = ui;
-			pv.T_Root = new GameObject("Preview_root").transform;
-			pv.T_obj = new GameObject("Preview_pota").transform;
-			pv.T_obj.SetParent(pv.T_Root, false);
-			pv.T_cam = Scenes.Add<Camera>("Preview_cam", pv.T_Root).transform;
-			pv._T_control_box = Scenes.Add<BoxCollider>("Control_box").transform;
-			pv._T_control_box.position = new Vector3(100f, 2f, 0f);
-			pv._T_control_box.GetComponent<BoxCollider>().size = new Vector3(4f, 4f, 1f);
-			pv._T_control_box.gameObject.layer = BoxLayer;
-			pv._LM_control_box = 1 << BoxLayer;
-			return photo;
-		}
-	}
-
 	public class PhotoTests
 	{
 		[Fact]
 		public void Dragging_the_wheel_changes_the_background_throws_the_old_one_out_and_settles_on_a_step()
 		{
-			Host.Fresh();
-			var photo = PhotoScene.Build();
+			EditorTests.Open();
+			EditorTests.Activate(Photo);
+			var photo = Photo;
 			var wheel = photo._sc_wheel;
 			Transform cam = photo._Cam_photo.transform;
-			Engine.Frame();
 			// every background seen under the photo camera: the wheel's index then, its texture, how far it moved out
 			var seen = new List<(Transform t, int index, Texture tex)>();
 			var moved = new Dictionary<Transform, float>();
@@ -115,10 +60,11 @@ namespace Potatoyz.Tests
 		[Fact]
 		public void A_drag_begun_on_the_control_box_turns_the_preview_which_slows_down_once_released()
 		{
-			Host.Fresh();
-			var photo = PhotoScene.Build();
-			var pv = GameObject.Find("Preview").GetComponent<SC_bg_preview>();
-			Engine.Frames(2);
+			EditorTests.Open();
+			EditorTests.Activate(Photo);
+			var photo = Photo;
+			var pv = Preview;
+			Engine.Frame();
 			Quaternion root = pv.T_Root.rotation, obj = pv.T_obj.localRotation;
 			// begun elsewhere (and off the wheel): nothing turns, not even the idle turn while touched
 			Host.Drag(new Vector2(60f, 700f), new Vector2(360f, 600f));

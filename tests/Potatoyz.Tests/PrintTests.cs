@@ -3,39 +3,15 @@ using System;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using Potatoyz.Example;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
 
 namespace Potatoyz.Tests
 {
-	// the "02_3D" scene: SC_Fabzat with its texts, white image, camera, canvas and 512 x 512 shape mask
-	public static class PrintScene
+	public class PrintTests
 	{
-		public static void Build()
-		{
-			var go = new GameObject("Fabzat");
-			go.SetActive(false);
-			var fab = go.AddComponent<SC_Fabzat>();
-			fab._Canvas = Scenes.Add<Canvas>("Canvas");
-			fab._I_white = Scenes.Add<Image>("White", fab._Canvas.transform);
-			fab._I_white.gameObject.SetActive(false);
-			fab._GO_block = new GameObject("Block");
-			fab._Text_print = Scenes.Add<Text>("Print", fab._Canvas.transform);
-			fab._Text_mail = Scenes.Add<Text>("Mail", fab._Canvas.transform);
-			fab._Text_mail_placeholder = Scenes.Add<Text>("Mail_placeholder", fab._Canvas.transform);
-			fab._Text_mail_newsletter = Scenes.Add<Text>("Mail_newsletter", fab._Canvas.transform);
-			fab._Text_clic_valid = Scenes.Add<Text>("Clic_valid", fab._Canvas.transform);
-			fab._Text_check_spam = Scenes.Add<Text>("Check_spam", fab._Canvas.transform);
-			fab._Cam_fabzat = Scenes.Add<Camera>("Cam_fabzat");
-			fab._Cam_fabzat.gameObject.SetActive(false);
-			fab._T2D_shape = Mask();
-			go.SetActive(true);
-		}
-
-		// checks of 128 px, alpha 0.95 and 0.85 (around the 0.9 cut)
-		public static Texture2D Mask()
+		// a shape mask in checks of 128 px, alpha 0.95 and 0.85 (around the 0.9 cut)
+		static Texture2D Mask()
 		{
 			var t = new Texture2D(512, 512);
 			for (int y = 0; y < 512; y++)
@@ -43,10 +19,7 @@ namespace Potatoyz.Tests
 					t.SetPixel(x, y, new Color(1f, 1f, 1f, (x / 128 + y / 128) % 2 == 0 ? 0.95f : 0.85f));
 			return t;
 		}
-	}
 
-	public class PrintTests
-	{
 		static readonly string[] Potas = { "potatoyb00p00.toy", "potatoyb00p01.toy", "potatoyb00p02.toy" };
 
 		// 1024 x 1024, each quarter of each pota its own colour
@@ -65,13 +38,13 @@ namespace Potatoyz.Tests
 		public void Print_exports_every_pota_to_Fabzat_logs_its_answers_cleans_and_returns_to_the_menu()
 		{
 			Host.Fresh();
-			Engine.Scenes["02_3D"] = PrintScene.Build;
 			for (int p = 0; p < 3; p++) Write_pota(p);
 			File.WriteAllText(Host.Data("Potas.nam"), Potas[0] + "Spud|" + Potas[1] + "Spud|" + Potas[2] + "Tater|");
 			var main = Host.Boot();
 			main.Load_level("02_3D", Potas[1]);
 			for (int i = 0; i < 900 && (Application.loadedLevelName != "02_3D" || main.b_loading); i++) Engine.Frame();
 			var fab = GameObject.Find("Fabzat").GetComponent<SC_Fabzat>();
+			fab._T2D_shape = Mask();
 			fab.Set();
 			for (int i = 0; i < 600 && Fabzat.ShowCount == 0; i++) Engine.Frame();
 

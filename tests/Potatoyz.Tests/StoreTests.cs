@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Net.Http;
-using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -13,99 +12,6 @@ using Xunit;
 
 namespace Potatoyz.Tests
 {
-	// the store level and the parent gate, built as their scenes would be
-	public static class StoreScene
-	{
-		public const string Name = "04_Store";
-
-		// a prefab is an asset: kept under an inactive holder so it never runs; its copies are active
-		static GameObject Prefab(string name, bool button)
-		{
-			var holder = new GameObject("Asset_" + name);
-			holder.SetActive(false);
-			var go = new GameObject(name, typeof(RectTransform));
-			go.transform.SetParent(holder.transform, false);
-			if (button) { go.AddComponent<AppButton>(); go.AddComponent<Button>(); go.AddComponent<RawImage>(); }
-			Scenes.Add<Text>("Text", go.transform);
-			return go;
-		}
-
-		static RectTransform Rect(string name, Transform parent)
-		{
-			var go = new GameObject(name, typeof(RectTransform));
-			if (parent != null) go.transform.SetParent(parent, false);
-			return (RectTransform)go.transform;
-		}
-
-		public static void Build()
-		{
-			Engine.Prefabs["InApp/CATEGORY"] = () => Prefab("CATEGORY", false);
-			Engine.Prefabs["InApp/BUTTON_APP"] = () => Prefab("BUTTON_APP", true);
-			var root = new GameObject("Store") { tag = "ButtonAppManager" };
-			root.SetActive(false);
-			var bm = root.AddComponent<ButtonsManager>();
-			bm._s_menu = "01_Menu";
-			bm.rect_panel = Rect("Panel", root.transform);
-			bm.rect_InApps = Rect("InApps", bm.rect_panel);
-			var others = new GameObject("OtherApps_panel");
-			others.transform.SetParent(bm.rect_panel, false);
-			others.SetActive(false);
-			bm.rect_OtherApps = Rect("OtherApps", others.transform);
-			bm.go_blockInputs = new GameObject("Block_inputs");
-			bm.go_blockInputs.transform.SetParent(root.transform, false);
-			bm.go_blockInputs.SetActive(false);
-			bm.title_inapp = Scenes.Add<Text>("Title_inapp", bm.rect_InApps);
-			bm.title_otherapps = Scenes.Add<Text>("Title_otherapps", bm.rect_OtherApps);
-			var dm = bm.sc_diaporama = Scenes.Add<DiaporamaManager>("Diaporama", bm.rect_panel);
-			dm.sc_buttons = bm;
-			dm.img_diaporama_1 = Scenes.Add<Image>("Diaporama_1", dm.transform);
-			dm.img_diaporama_2 = Scenes.Add<Image>("Diaporama_2", dm.transform);
-			dm.f_TimeBetweenSwap = 1f;
-			dm.curve_fill = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-			typeof(DiaporamaManager).GetField("_Ls_images", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(dm, new List<string> { "diaporama_1" });
-			var li = Scenes.Add<LoadInfos>("LoadInfos", root.transform);
-			li.sc_buttons = bm;
-			li.go_otherApps_panel = others;
-			root.SetActive(true);
-		}
-
-		public static SC_parent_safety Gate(Camera cam)
-		{
-			var go = new GameObject("Parent_safety");
-			go.SetActive(false);
-			go.AddComponent<AudioSource>();
-			var g = go.AddComponent<SC_parent_safety>();
-			g._Cam = cam;
-			g._LM_buttons = ~0;
-			g._f_distance_snap = 1f;
-			g._AC_open = g._AC_close = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-			g._AuC_clic = new AudioClip { name = "clic" };
-			g._AuC_negative = new AudioClip { name = "negative" };
-			g._AuC_positive = new AudioClip { name = "positive" };
-			g._T_anim_parent = new GameObject("Anim").transform;
-			g._T_anim_parent.SetParent(go.transform, false);
-			g._TM_info = Scenes.Add<TextMesh>("Info", go.transform);
-			g._TM_warning = Scenes.Add<TextMesh>("Warning", go.transform);
-			g._TM_question = Scenes.Add<TextMesh>("Question", g._T_anim_parent);
-			for (int i = 0; i < 5; i++)
-			{
-				var a = Scenes.Add<BoxCollider>("Answer" + i, g._T_anim_parent);
-				a.transform.position = new Vector3(-4f + 2f * i, -3f, 0f);
-				g._AT_answers[i] = a.transform;
-				g._ATM_answers[i] = a.gameObject.AddComponent<TextMesh>();
-			}
-			g._T_answer_target_pos = new GameObject("Target").transform;
-			g._T_answer_target_pos.SetParent(g._T_anim_parent, false);
-			g._T_answer_target_pos.position = new Vector3(0f, 2f, 0f);
-			g._T_black_plane = Scenes.Quad("Black_plane", go.transform).transform;
-			g._GO_to_activate = new GameObject("Shown");
-			g._GO_to_activate.transform.SetParent(go.transform, false);
-			g._T_cancel = Scenes.Add<BoxCollider>("Cancel", go.transform).transform;
-			g._T_cancel.position = new Vector3(5f, 3f, 0f);
-			return g;
-		}
-	}
-
 	public class StoreTests
 	{
 		// frames until done, within a real-time limit (WWW works on its own thread)
@@ -119,8 +25,7 @@ namespace Potatoyz.Tests
 		// the store level over the boot's main manager
 		static ButtonsManager OpenStore()
 		{
-			Engine.Scenes[StoreScene.Name] = StoreScene.Build;
-			Application.LoadLevel(StoreScene.Name);
+			Application.LoadLevel("04_Store");
 			Engine.Frame();
 			return GameObject.FindWithTag("ButtonAppManager").GetComponent<ButtonsManager>();
 		}
@@ -144,13 +49,10 @@ namespace Potatoyz.Tests
 		public void Parent_gate_asks_a_sum_and_announces_right_wrong_and_cancel()
 		{
 			Host.Fresh();
+			PlayerPrefs.SetInt("show_tuto_start", 0);
 			Host.Boot();
-			Engine.Scenes["Gate"] = () => { };
-			Application.LoadLevel("Gate");
-			var cam = Scenes.Add<Camera>("Camera");
-			cam.orthographic = true;
-			cam.transform.position = new Vector3(0f, 0f, -10f);
-			var g = StoreScene.Gate(cam);
+			var g = GameObject.FindWithTag("Menu_manager").GetComponent<SC_main_menu>()._GO_parent_safety.GetComponent<SC_parent_safety>();
+			var cam = g._Cam;
 			var source = g.GetComponent<AudioSource>();
 			bool? result = null;
 			SC_parent_safety.sec_end = s => result = s;
@@ -174,7 +76,7 @@ namespace Potatoyz.Tests
 				int right = Ask();
 				Assert.DoesNotContain("No Key Found", g._TM_info.text + g._TM_warning.text);
 				Vector3 start = g._AT_answers[right].position;
-				Host.Drag(At(g._AT_answers[right]), (At(g._AT_answers[right]) + At(g._T_answer_target_pos)) / 2f);
+				Host.Drag(At(g._AT_answers[right]), At(g._AT_answers[right]) + (At(g._AT_answers[right]) - At(g._T_answer_target_pos)) / 4f);
 				Engine.Seconds(0.5f);
 				Assert.Null(result);
 				Assert.Equal(start, g._AT_answers[right].position);
@@ -182,7 +84,7 @@ namespace Potatoyz.Tests
 				Engine.Seconds(0.8f);
 				Assert.False(result);
 				Assert.False(g.gameObject.activeSelf);
-				Assert.Equal("clic", source.lastPlayed.name);
+				Assert.Equal("gate_clic", source.lastPlayed.name);
 
 				right = Ask();
 				float maxX = 0f;
@@ -190,14 +92,14 @@ namespace Potatoyz.Tests
 				Until(() => { maxX = Math.Max(maxX, g._T_anim_parent.localPosition.x); return result != null; });
 				Assert.False(result);
 				Assert.True(maxX > 0.1f);
-				Assert.Equal("negative", source.lastPlayed.name);
+				Assert.Equal("gate_negative", source.lastPlayed.name);
 
 				right = Ask();
 				Host.Drag(At(g._AT_answers[right]), At(g._T_answer_target_pos));
 				Until(() => result != null);
 				Assert.True(result);
 				Assert.False(g.gameObject.activeSelf);
-				Assert.Equal("positive", source.lastPlayed.name);
+				Assert.Equal("gate_positive", source.lastPlayed.name);
 				Assert.Empty(Engine.Exceptions);
 			}
 			finally { SC_parent_safety.sec_end = null; }
@@ -281,6 +183,10 @@ namespace Potatoyz.Tests
 				Assert.Equal(5, Shown().texture.height);
 				dm.ClickOnPicture();
 				Assert.Equal("http://dev.studio.example/potatoyz/print", Engine.LastURL);
+				// one slideshow at a time: a picture stays its whole swap time
+				var turns = new List<float> { Time.time };
+				for (var s = Shown(); Time.time - t0 < 6f; Engine.Frame()) if (Shown() != s) { s = Shown(); turns.Add(Time.time); }
+				Assert.All(turns.Zip(turns.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, dm.f_TimeBetweenSwap - 0.02f, 3f));
 				Assert.Empty(Engine.Exceptions);
 			});
 		}

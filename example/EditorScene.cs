@@ -1,14 +1,13 @@
-// Scene builder of the editor ("03_Editor") for the tests: faces, save manager, paint manager, one inactive object per mode (a test activates one), tutorial.
+// Scene builder of the editor ("03_Editor"): faces, save manager, paint manager, one inactive object per mode (the host activates one), tutorial, the button back to the menu.
 using System.Linq;
 using UnityEngine;
-using Potatoyz.Example;
 
-namespace Potatoyz.Tests
+namespace Potatoyz.Example
 {
 	public static class EditorScene
 	{
-		// layers: paint targets, overlay, buttons, virtual boxes, samples, face buttons, sticker helper buttons (18: layers, set by src)
-		public const int P = 8, O = 9, U = 10, V = 11, S = 12, F = 13, H = 14;
+		// layers: paint targets, overlay, buttons, virtual boxes, samples, face buttons, sticker helper buttons, photo wheel and preview box (18: layers, set by src)
+		public const int P = 8, O = 9, U = 10, V = 11, S = 12, F = 13, H = 14, W = 15;
 		public static Color C(float r, float g, float b) => new Color(r, g, b, 1f);
 		public static readonly Color[] Backgrounds = { C(1, 0, 0), C(0, 1, 0), C(0, 0, 1), C(1, 1, 0) };
 		public static readonly Color[] Colors = { C(1, 0, 0), C(1, 0.5f, 0), C(1, 1, 0), C(0, 1, 0), C(0, 1, 1), C(0, 0, 1), C(1, 0, 1), C(0.5f, 0, 0.5f), C(0, 0, 0) };
@@ -26,6 +25,9 @@ namespace Potatoyz.Tests
 		public static SC_sticker_mode Sticker;
 		public static SC_sticker_manager Stickers;
 		public static SC_Tuto_manager Tuto;
+		public static SC_photo Photo;
+		public static SC_bg_preview Preview;
+		public static SC_load_scene_button Quit;
 		static Transform s_tpl;
 
 		// Main camera (ortho, looking down from y 9.5) sees x -6.7..6.7, z -5..5: the shown face lies at (3.5, 1), 4 x 4, in the sticker "view"
@@ -45,7 +47,9 @@ namespace Potatoyz.Tests
 			PaintModes(r);
 			ListModes(r);
 			StickerMode(r);
+			PhotoMode(r);
 			Tutorial(r);
+			QuitButton(r);
 			Save._sc_textile_mode = Textile;
 			root.SetActive(true);
 		}
@@ -266,6 +270,43 @@ namespace Potatoyz.Tests
 			sl._LM_virtual_box = 1 << V;
 			sl._LM_sticker_sample = 1 << S;
 			st._GO_sticker_list = sl.gameObject;
+		}
+
+		// photo (at x 100): the wheel (x 93..107, z -3) chooses the background put under the photo camera; a drag begun on the control box (100, 2) turns the preview
+		static void PhotoMode(Transform r)
+		{
+			var ph = Photo = Inactive<SC_photo>("Photo_mode", r, 100f);
+			var t = ph.transform;
+			(ph._Cam, ph._LM_wheel, ph._Cam_photo) = (Mode, 1 << W, Scenes.Add<Camera>("Photo_camera", t));
+			ph._GO_background = Scenes.Quad("Background", s_tpl);
+			ph._GO_background.AddComponent<SC_background>()._AC_anim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			ph._AT2D_backgrounds = Enumerable.Range(0, 4).Select(i => Scenes.Blank(4, 4, "Background" + i)).ToArray();
+			var wh = ph._sc_wheel = Box("Wheel", t, 0f, -3f, W).gameObject.AddComponent<SC_photo_wheel>();
+			wh.GetComponent<BoxCollider>().size = new Vector3(14f, 1f, 2f);
+			(wh._sc_photo, wh._Cam_mode, wh._i_nb) = (ph, Mode, 4);
+			(wh._T_visual, wh._T_rotation_target, wh._T_rotation_quad) = (T("Visual", wh.transform), T("Rotation_target", wh.transform), T("Rotation_quad", wh.transform));
+
+			var pv = Preview = Scenes.Add<SC_bg_preview>("Preview", t);
+			(pv._Cam_raycast, pv._LM_control_box) = (Mode, 1 << W);
+			pv.T_Root = T("Preview_root", t);
+			pv.T_obj = T("Preview_pota", pv.T_Root);
+			pv.T_cam = Scenes.Add<Camera>("Preview_camera", pv.T_Root).transform;
+			pv._T_control_box = Box("Control_box", t, 0f, 2f, W);
+			pv._T_control_box.GetComponent<BoxCollider>().size = new Vector3(4f, 1f, 4f);
+		}
+
+		// the button back to the menu, bottom left of the main view, and its question
+		static void QuitButton(Transform r)
+		{
+			var q = Quit = B("Quit_button", r, -5.8f, -4.3f, U).gameObject.AddComponent<SC_load_scene_button>();
+			(q._Cam, q._LM, q._s_level) = (Main, 1 << U, "01_Menu");
+			q.GetComponent<Renderer>().sharedMaterial.mainTexture = Scenes.Blank(2, 2, "Quit");
+			q._T2D_pressed = Scenes.Blank(2, 2, "Quit_pressed");
+			q._AC_sound = new AudioClip { name = "quit" };
+			q._GO_confirm_quit = T("Confirm_quit", r).gameObject;
+			q._T_cancel = B("Cancel", q._GO_confirm_quit.transform, -3.5f, 0f, U);
+			q._T_confirm = B("Confirm", q._GO_confirm_quit.transform, -1.5f, 0f, U);
+			q._GO_confirm_quit.SetActive(false);
 		}
 
 		// the tutorial, far away under its own camera (its ray is not filtered by layer)
