@@ -16,6 +16,8 @@ namespace Potatoyz.Example
 			promo.Start();
 			HttpClient.DefaultProxy = promo.Proxy;
 			if (args.Length > 0) { Engine.PersistentDataPath = Path.GetFullPath(args[0]); Directory.CreateDirectory(args[0]); }
+			// PlayerPrefs beside the data folder, not in it: the game deletes the files there that it does not know
+			if (args.Length > 0) Engine.PlayerPrefsPath = Path.TrimEndingDirectorySeparator(Engine.PersistentDataPath) + ".prefs";
 			Scenes.Register();
 			Scenes.Boot();
 			Engine.Seconds(10f);

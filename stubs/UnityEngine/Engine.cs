@@ -31,11 +31,14 @@ namespace UnityEngine
 		public static SystemLanguage Language = SystemLanguage.English;
 		public static string PersistentDataPath;
 		public static Vector3 Acceleration;
+		/// <summary>The file PlayerPrefs are kept in (key=value lines), read when set; null keeps them in memory only.</summary>
+		public static string PlayerPrefsPath { get { return s_prefsPath; } set { s_prefsPath = value; PlayerPrefs.Load(); } }
+		static string s_prefsPath;
 		internal static Touch[] s_nextTouches = new Touch[0];
 
 		static Engine() { Reset(); }
 
-		/// <summary>An empty world: no objects, time 0, default settings, a new empty data folder.</summary>
+		/// <summary>An empty world: no objects, time 0, default settings, a new empty data folder, no PlayerPrefs, Random seeded from the clock.</summary>
 		public static void Reset()
 		{
 			foreach (var g in GameObject.s_all) g.m_destroyed = true;
@@ -49,10 +52,13 @@ namespace UnityEngine
 			PersistentDataPath = s_tempData = Path.Combine(Path.GetTempPath(), "potatoyz-" + Guid.NewGuid().ToString("N"));
 			Directory.CreateDirectory(PersistentDataPath);
 			s_nextTouches = new Touch[0];
-			Time.Reset(); Input.Reset(); PlayerPrefs.s_values.Clear(); QualitySettings.Reset();
+			Time.Reset(); Input.Reset(); PlayerPrefsPath = null; QualitySettings.Reset();
 			Application.loadedLevelName = ""; Application.targetFrameRate = -1;
 			ResetHooks?.Invoke();
 		}
+
+		/// <summary>A known seed for Random (Reset seeds it from the clock, as Unity does at each start).</summary>
+		public static void Seed(int seed) { Random.Seed(seed); }
 
 		/// <summary>The touches of the next frame (none when not set).</summary>
 		public static void SetTouches(params Touch[] touches) { s_nextTouches = touches; }
@@ -262,12 +268,27 @@ namespace UnityEngine
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); Engine.LastURL = url; }
 	}
 
+	// kept in the host's file (Engine.PlayerPrefsPath) when it names one: read when named, written at each SetInt
 	public static class PlayerPrefs
 	{
-		internal static Dictionary<string, object> s_values = new Dictionary<string, object>();
+		static Dictionary<string, int> s_values = new Dictionary<string, int>();
 		public static int GetInt(string key) { return GetInt(key, 0); }
-		public static int GetInt(string key, int defaultValue) { return s_values.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-		public static void SetInt(string key, int value) { s_values[key] = value; }
+		public static int GetInt(string key, int defaultValue) { return s_values.TryGetValue(key, out var v) ? v : defaultValue; }
+		public static void SetInt(string key, int value)
+		{
+			s_values[key] = value;
+			if (Engine.PlayerPrefsPath != null) File.WriteAllLines(Engine.PlayerPrefsPath, s_values.Select(kv => kv.Key + "=" + kv.Value));
+		}
+		internal static void Load()
+		{
+			s_values.Clear();
+			if (Engine.PlayerPrefsPath == null || !File.Exists(Engine.PlayerPrefsPath)) return;
+			foreach (string line in File.ReadAllLines(Engine.PlayerPrefsPath))
+			{
+				int eq = line.LastIndexOf('=');
+				if (eq > 0 && int.TryParse(line.Substring(eq + 1), out int v)) s_values[line.Substring(0, eq)] = v;
+			}
+		}
 	}
 
 	public static class Debug

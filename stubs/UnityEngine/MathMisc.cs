@@ -59,8 +59,11 @@ namespace UnityEngine
 
 	public static class Random
 	{
-		static System.Random s_rng = new System.Random(0);
-		static Random() { Engine.ResetHooks += () => s_rng = new System.Random(0); }
+		// seeded from the clock at each start, as Unity does; the host may set a seed (Engine.Seed)
+		static System.Random s_rng = Clock();
+		static Random() { Engine.ResetHooks += () => s_rng = Clock(); }
+		static System.Random Clock() => new System.Random(unchecked((int)DateTime.UtcNow.Ticks));
+		internal static void Seed(int seed) { s_rng = new System.Random(seed); }
 		public static float Range(float min, float max) => min + (float)s_rng.NextDouble() * (max - min);
 		public static int Range(int min, int max) => max <= min ? min : s_rng.Next(min, max);
 		public static float value => (float)s_rng.NextDouble();

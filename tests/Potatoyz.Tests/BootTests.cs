@@ -37,5 +37,32 @@ namespace Potatoyz.Tests
 			Assert.Equal(0, main.i_box_index);
 			Assert.Equal(0, PlayerPrefs.GetInt("box_index"));
 		}
+
+		[Fact]
+		public void A_second_start_on_the_same_data_folder_and_prefs_file_comes_back_on_the_box_chosen_before()
+		{
+			string dir = Path.Combine(Path.GetTempPath(), "potatoyz-prefs-" + System.Guid.NewGuid().ToString("N"));
+			SC_potatoy_main_manager Start(bool first)
+			{
+				Host.Fresh();
+				Directory.CreateDirectory(dir);
+				Engine.PersistentDataPath = dir;
+				Engine.PlayerPrefsPath = dir + ".prefs";
+				if (first) PlayerPrefs.SetInt("show_tuto_start", 0);
+				return Host.Boot();
+			}
+			try
+			{
+				Start(true);
+				var menu = GameObject.FindGameObjectWithTag("Menu_manager").GetComponent<SC_main_menu>();
+				Host.Tap(Host.ScreenOf(menu._AT_box_buttons[2].position));
+				Engine.Seconds(3f);
+				var main = Start(false);
+				Assert.Equal(2, main.i_box_index);
+				Assert.Equal(0, PlayerPrefs.GetInt("show_tuto_start", 1));
+				Assert.Empty(Engine.Exceptions);
+			}
+			finally { Directory.Delete(dir, true); File.Delete(dir + ".prefs"); }
+		}
 	}
 }
