@@ -153,6 +153,25 @@ namespace Potatoyz.Tests
 		}
 
 		[Fact]
+		public void In_German_the_tutorial_slideshow_and_other_apps_have_their_German_pictures_and_promo_file()
+		{
+			Host.Fresh();
+			Engine.Language = SystemLanguage.German;
+			WithPromo(true, () =>
+			{
+				Host.Boot();
+				var tuto = GameObject.FindWithTag("Menu_manager").GetComponent<SC_main_menu>()._sc_tuto;
+				Assert.All(tuto._T_panels_parent.GetComponentsInChildren<Collider>(true), p => Assert.NotNull(p.GetComponent<Renderer>().sharedMaterial.mainTexture));
+				var bm = OpenStore();
+				Assert.NotNull(bm.sc_diaporama.img_diaporama_1.sprite);
+				AppButton[] apps = null;
+				Assert.True(Until(() => (apps = bm.rect_OtherApps.GetComponentsInChildren<AppButton>()).Length == 2 && apps.All(a => a.GetComponentInChildren<Text>().text != "")));
+				Assert.Equal(new[] { "App Eins", "App Zwei" }, apps.Select(a => a.GetComponentInChildren<Text>().text));
+				Assert.Empty(Engine.Exceptions);
+			});
+		}
+
+		[Fact]
 		public void Other_apps_and_slideshow_come_from_the_promo_server()
 		{
 			Host.Fresh();

@@ -54,6 +54,8 @@ namespace Potatoyz.Tests
 				var tr = Start(lang);
 				Assert.Equal(name, tr.Get_lang());
 				foreach (string k in keys) Assert.DoesNotContain("No Key", tr.Get_line(k));
+				Assert.NotNull(tr.GetComponent<SC_potatoy_main_manager>()._T_splash_pota_ipad.GetComponent<Renderer>().material.mainTexture);
+				Assert.Equal("LOGO_" + name, tr.Load_texture("LOGO").name);
 				Assert.Empty(Engine.Exceptions);
 			}
 		}
