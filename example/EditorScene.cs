@@ -279,7 +279,7 @@ namespace Potatoyz.Example
 			var t = ph.transform;
 			(ph._Cam, ph._LM_wheel, ph._Cam_photo) = (Mode, 1 << W, Scenes.Add<Camera>("Photo_camera", t));
 			ph._GO_background = Scenes.Quad("Background", s_tpl);
-			ph._GO_background.AddComponent<SC_background>()._AC_anim = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			ph._GO_background.AddComponent<SC_background>()._AC_anim = Scenes.Line();
 			ph._AT2D_backgrounds = Enumerable.Range(0, 4).Select(i => Scenes.Blank(4, 4, "Background" + i)).ToArray();
 			var wh = ph._sc_wheel = Box("Wheel", t, 0f, -3f, W).gameObject.AddComponent<SC_photo_wheel>();
 			wh.GetComponent<BoxCollider>().size = new Vector3(14f, 1f, 2f);

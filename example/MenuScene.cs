@@ -13,7 +13,6 @@ namespace Potatoyz.Example
 		// the home menu: a camera straight down on the box floor (y 0); the tutorial and parent gate under an orthographic UI camera at x 100
 		public static void Menu()
 		{
-			AnimationCurve Line() => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
 			{
 				var g = Quad(name, parent);
@@ -180,7 +179,6 @@ namespace Potatoyz.Example
 		// the box's toys: bumper, catapult, explosives and their manager, hatch, lights, a wall that pushes potas down, Halloween notice, bubble text
 		static void Toys(Camera cam, Transform menu)
 		{
-			AnimationCurve Line() => new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 			Transform At(string name, Vector3 pos, Transform parent = null, float angle = 0f)
 			{
 				var t = new GameObject(name).transform;

@@ -49,6 +49,11 @@ namespace Potatoyz.Example
 			return t;
 		}
 
+		public static AnimationCurve Line()
+		{
+			return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		}
+
 		public static AnimationCurve Bounce()
 		{
 			return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.6f, 1.15f), new Keyframe(1f, 1f));

@@ -49,7 +49,7 @@ namespace Potatoyz.Example
 			dm.img_diaporama_1 = Add<Image>("Diaporama_1", dm.transform);
 			dm.img_diaporama_2 = Add<Image>("Diaporama_2", dm.transform);
 			dm.f_TimeBetweenSwap = 1f;
-			dm.curve_fill = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+			dm.curve_fill = Line();
 			Set(dm, "_Ls_images", new List<string> { "diaporama_1" });
 			var li = Add<LoadInfos>("LoadInfos", root.transform);
 			li.sc_buttons = bm;
