@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using Potatoyz.Example;
 using Xunit;
 
 namespace Potatoyz.Tests

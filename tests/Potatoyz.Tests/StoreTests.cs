@@ -7,7 +7,6 @@ using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.UI;
-using Potatoyz.Example;
 using Xunit;
 
 namespace Potatoyz.Tests
