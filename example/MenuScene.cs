@@ -256,8 +256,13 @@ namespace Potatoyz.Example
 			Set(hw, "_T_button_exit", exit);
 			Set(hw, "_Cam", cam);
 			Set(hw, "_ARenders", new[] { Quad("Halloween_poster", hw.transform).GetComponent<Renderer>() });
-			var bubble = Add<SC_bubble_text>("Bubble", menu);
+			// as in a scene file, the letter is there when the bubble is enabled
+			var bubble = new GameObject("Bubble");
+			bubble.SetActive(false);
+			bubble.transform.SetParent(menu, false);
+			bubble.AddComponent<SC_bubble_text>();
 			At("Bubble_letter", bubble.transform.position, bubble.transform);
+			bubble.SetActive(true);
 		}
 	}
 }

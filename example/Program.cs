@@ -1,6 +1,8 @@
 // The start: plays the host's part for Potatoyz on the Unity stand-in. Serves the promo server stand-in to the run,
-// builds the boot scene, runs about ten seconds of frames, quits, and prints the data folder and the potas' names.
+// builds the boot scene in the machine's language, runs about ten seconds of frames, quits, and prints the data folder
+// and the potas' names.
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net.Http;
 using UnityEngine;
@@ -12,6 +14,10 @@ namespace Potatoyz.Example
 		public static int Main(string[] args)
 		{
 			Engine.Reset();
+			// the machine's language, as a device gives it: the UI culture's language (LANG), English where it names none
+			var culture = CultureInfo.CurrentUICulture;
+			while (culture.Parent.Name != "") culture = culture.Parent;
+			Engine.Language = Enum.TryParse(culture.EnglishName, out SystemLanguage lang) ? lang : SystemLanguage.English;
 			var promo = new Stubs.PromoServer();
 			promo.Start();
 			HttpClient.DefaultProxy = promo.Proxy;
@@ -27,7 +33,8 @@ namespace Potatoyz.Example
 			foreach (string f in Directory.GetFiles(Engine.PersistentDataPath))
 				Console.WriteLine("  " + Path.GetFileName(f) + "  " + new FileInfo(f).Length + " bytes");
 			var main = GameObject.FindGameObjectWithTag("Main_manager").GetComponent<SC_potatoy_main_manager>();
-			Console.WriteLine("Level: " + Application.loadedLevelName + ", box " + main.i_box_index + ", potas in the menu: " + GameObject.FindGameObjectsWithTag("Potatoy").Length);
+			Console.WriteLine("Level: " + Application.loadedLevelName + ", box " + main.i_box_index + ", potas in the menu: " + GameObject.FindGameObjectsWithTag("Potatoy").Length
+				+ ", language: " + main.GetComponent<SC_translation>().Get_lang());
 			foreach (var t in main._LT2D_potatoys)
 				Console.WriteLine("  pota " + t.name + " \"" + main._Dss_pota_names[t.name] + "\"");
 			return Engine.Exceptions.Count == 0 ? 0 : 1;

@@ -246,15 +246,11 @@ namespace Potatoyz.Tests
 			Assert.True(notice && notice.GetComponentInChildren<Renderer>().sharedMaterial.color.a < 0.7f);
 			Engine.Seconds(0.6f);
 			Assert.False(notice);
+			var first = MainMenu();
 			main.Load_level("01_Menu");
-			Until(() => !main.b_loading, 8f);
-			Assert.Null(GameObject.Find("Halloween"));
-
-			var bubble = MainMenu().GetComponentsInChildren<SC_bubble_text>(true)[0].gameObject;
+			Until(() => !first && GameObject.Find("Bubble"), 8f);
+			var bubble = GameObject.Find("Bubble");
 			var letter = bubble.transform.GetChild(0).gameObject;
-			bubble.SetActive(false);
-			bubble.SetActive(true);
-			Engine.Seconds(0.1f);
 			Assert.False(letter.activeSelf);
 			Engine.Seconds(0.3f);
 			Assert.True(letter.activeSelf);
@@ -262,6 +258,7 @@ namespace Potatoyz.Tests
 			Assert.True(bubble.activeSelf);
 			Engine.Seconds(0.3f);
 			Assert.False(bubble.activeSelf);
+			Assert.Null(GameObject.Find("Halloween"));
 			Assert.Empty(Engine.Exceptions);
 		}
 
