@@ -10,17 +10,64 @@ namespace Potatoyz.Example
 		// layers: what the menu's finger touches (potas, add button, box buttons); the buttons of the tutorial and parent gate
 		const int TouchLayer = 8, UiLayer = 9;
 
+		static GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
+		{
+			var g = Quad(name, parent);
+			g.transform.position = pos;
+			g.layer = layer;
+			g.AddComponent<BoxCollider>();
+			return g;
+		}
+
+		// the orthographic UI camera at x 100, straight down
+		public static Camera UiCamera()
+		{
+			var ui = Add<Camera>("UI Camera");
+			ui.orthographic = true;
+			ui.transform.position = new Vector3(100f, 20f, 0f);
+			ui.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			return ui;
+		}
+
+		// the parent gate under the UI camera, inactive: drag the right answer onto the target
+		public static GameObject Gate(Camera ui)
+		{
+			var gate = new GameObject("Parent_gate");
+			gate.SetActive(false);
+			gate.AddComponent<AudioSource>();
+			var ps = gate.AddComponent<SC_parent_safety>();
+			TextMesh Text(string name, Vector3 pos) { var g = Quad(name, gate.transform); g.transform.position = pos; return g.AddComponent<TextMesh>(); }
+			ps._TM_info = Text("Gate_info", new Vector3(100f, 14f, 4f));
+			ps._TM_warning = Text("Gate_warning", new Vector3(100f, 14f, 3f));
+			ps._TM_question = Text("Gate_question", new Vector3(98f, 14f, 1f));
+			ps._T_anim_parent = new GameObject("Gate_anim").transform;
+			ps._T_anim_parent.SetParent(gate.transform, false);
+			for (int i = 0; i < 5; i++)
+			{
+				var a = Solid("Answer" + i, new Vector3(97f + 1.5f * i, 14f, -3f), UiLayer, ps._T_anim_parent);
+				ps._AT_answers[i] = a.transform;
+				ps._ATM_answers[i] = a.AddComponent<TextMesh>();
+			}
+			ps._T_answer_target_pos = new GameObject("Gate_target").transform;
+			ps._T_answer_target_pos.SetParent(ps._T_anim_parent, false);
+			ps._T_answer_target_pos.position = new Vector3(101f, 14f, 1f);
+			ps._T_black_plane = Quad("Gate_black", gate.transform).transform;
+			ps._GO_to_activate = new GameObject("Gate_content");
+			ps._GO_to_activate.transform.SetParent(gate.transform, false);
+			ps._T_cancel = Solid("Gate_cancel", new Vector3(105.5f, 14f, 4f), UiLayer, gate.transform).transform;
+			ps._Cam = ui;
+			ps._LM_buttons = 1 << UiLayer;
+			ps._AC_open = Line();
+			ps._AC_close = Line();
+			ps._AuC_negative = new AudioClip { name = "gate_negative" };
+			ps._AuC_positive = new AudioClip { name = "gate_positive" };
+			ps._AuC_clic = new AudioClip { name = "gate_clic" };
+			return gate;
+		}
+
 		// the home menu: a camera straight down on the box floor (y 0); the tutorial and parent gate under an orthographic UI camera at x 100
 		public static void Menu()
 		{
-			GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
-			{
-				var g = Quad(name, parent);
-				g.transform.position = pos;
-				g.layer = layer;
-				g.AddComponent<BoxCollider>();
-				return g;
-			}
 			Transform Button(string name, Vector3 pos) { var g = Solid(name, pos, UiLayer); g.AddComponent<SC_action_button>(); return g.transform; }
 			Transform Flat(Transform t) { t.localScale = new Vector3(0.8f, 0.1f, 0.8f); return t; }
 			var fx = GameObject.FindGameObjectWithTag("Audio_source").GetComponent<AudioSource>();
@@ -29,10 +76,7 @@ namespace Potatoyz.Example
 			cam.tag = "MainCamera";
 			cam.transform.position = new Vector3(0f, 10f, 0f);
 			cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-			var ui = Add<Camera>("UI Camera");
-			ui.orthographic = true;
-			ui.transform.position = new Vector3(100f, 20f, 0f);
-			ui.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			var ui = UiCamera();
 
 			var music = Add<AudioSource>("Music_loop");
 			music.tag = "Music_loop";
@@ -139,37 +183,8 @@ namespace Potatoyz.Example
 			tuto._T2D_dontshow_ko = Blank(4, 4, "dontshow_ko");
 			tuto._AC_start = Line(); tuto._AC_stop = Line(); tuto._AC_show_button = Line(); tuto._AC_hide_button = Line();
 
-			// parent gate (inactive until a locked box is touched): drag the right answer onto the target
-			var gate = menu._GO_parent_safety = new GameObject("Parent_gate");
-			gate.SetActive(false);
-			gate.AddComponent<AudioSource>();
-			var ps = gate.AddComponent<SC_parent_safety>();
-			TextMesh Text(string name, Vector3 pos) { var g = Quad(name, gate.transform); g.transform.position = pos; return g.AddComponent<TextMesh>(); }
-			ps._TM_info = Text("Gate_info", new Vector3(100f, 14f, 4f));
-			ps._TM_warning = Text("Gate_warning", new Vector3(100f, 14f, 3f));
-			ps._TM_question = Text("Gate_question", new Vector3(98f, 14f, 1f));
-			ps._T_anim_parent = new GameObject("Gate_anim").transform;
-			ps._T_anim_parent.SetParent(gate.transform, false);
-			for (int i = 0; i < 5; i++)
-			{
-				var a = Solid("Answer" + i, new Vector3(97f + 1.5f * i, 14f, -3f), UiLayer, ps._T_anim_parent);
-				ps._AT_answers[i] = a.transform;
-				ps._ATM_answers[i] = a.AddComponent<TextMesh>();
-			}
-			ps._T_answer_target_pos = new GameObject("Gate_target").transform;
-			ps._T_answer_target_pos.SetParent(ps._T_anim_parent, false);
-			ps._T_answer_target_pos.position = new Vector3(101f, 14f, 1f);
-			ps._T_black_plane = Quad("Gate_black", gate.transform).transform;
-			ps._GO_to_activate = new GameObject("Gate_content");
-			ps._GO_to_activate.transform.SetParent(gate.transform, false);
-			ps._T_cancel = Solid("Gate_cancel", new Vector3(105.5f, 14f, 4f), UiLayer, gate.transform).transform;
-			ps._Cam = ui;
-			ps._LM_buttons = 1 << UiLayer;
-			ps._AC_open = Line();
-			ps._AC_close = Line();
-			ps._AuC_negative = new AudioClip { name = "gate_negative" };
-			ps._AuC_positive = new AudioClip { name = "gate_positive" };
-			ps._AuC_clic = new AudioClip { name = "gate_clic" };
+			// parent gate (inactive until a locked box is touched)
+			menu._GO_parent_safety = Gate(ui);
 
 			menu._s_level_editor = "03_Editor";
 			menu._s_level_store = "04_Store";

@@ -26,7 +26,7 @@ namespace Potatoyz.Example
 			return (RectTransform)go.transform;
 		}
 
-		// the store: in-app buttons, other apps (shown once the promo file is read), the slideshow, back to the menu
+		// the store: in-app buttons, other apps (shown once the promo file is read), the slideshow, the parent gate before a link opens, back to the menu
 		public static void Store()
 		{
 			var root = new GameObject("Store") { tag = "ButtonAppManager" };
@@ -51,6 +51,7 @@ namespace Potatoyz.Example
 			dm.f_TimeBetweenSwap = 1f;
 			dm.curve_fill = Line();
 			Set(dm, "_Ls_images", new List<string> { "diaporama_1" });
+			bm.go_parentSafety = Gate(UiCamera());
 			var li = Add<LoadInfos>("LoadInfos", root.transform);
 			li.sc_buttons = bm;
 			li.go_otherApps_panel = others;

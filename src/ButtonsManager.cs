@@ -81,6 +81,10 @@ public class ButtonsManager : MonoBehaviour {
 	/// The text area for the title of other apps menu
 	/// </summary>
 	public Text title_otherapps;
+	/// <summary>
+	/// The parent gate, answered before a link opens
+	/// </summary>
+	public GameObject go_parentSafety;
 	#endregion
 
 	private List<bool> stored_bought_values = new List<bool>();
@@ -358,11 +362,12 @@ public class ButtonsManager : MonoBehaviour {
 
 	public void OpenLink(string _link) {
 
-		if (_link != null) {
+		if (!string.IsNullOrEmpty(_link)) {
 
 			this._action_inapp = false;
 			this._idToStock = _link;
-			this.Parent_safety_print (true);
+			SC_parent_safety.sec_end += this.Parent_safety_print;
+			this.go_parentSafety.SetActive (true);
 
 		}
 

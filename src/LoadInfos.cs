@@ -66,7 +66,11 @@ public class LoadInfos : MonoBehaviour {
 
 		yield return www;
 
-		if (!string.IsNullOrEmpty( www.error)) {}
+		if (!string.IsNullOrEmpty( www.error)) {
+			// left out with its link: the next one loads
+			this.Li_diaporama_links.RemoveAt (this.Li_diaporama_img.Count);
+			LoadingDiapoOver ();
+		}
 		else {
 
 			Sprite _sprite = Sprite.Create(www.texture, new Rect(0f, 0f, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f));

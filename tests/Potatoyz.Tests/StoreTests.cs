@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text.RegularExpressions;
@@ -29,11 +30,12 @@ namespace Potatoyz.Tests
 			return GameObject.FindWithTag("ButtonAppManager").GetComponent<ButtonsManager>();
 		}
 
-		// the promo server stand-in as the proxy of the run, running or stopped; the proxy setting is restored
-		static void WithPromo(bool running, Action body)
+		// the promo server stand-in as the proxy of the run, running or stopped, serving its files or those of root; the proxy setting is restored
+		static void WithPromo(bool running, Action body, string root = null)
 		{
 			var promo = new Stubs.PromoServer();
 			var old = HttpClient.DefaultProxy;
+			promo.Root = root ?? promo.Root;
 			promo.Start();
 			try
 			{
@@ -42,6 +44,30 @@ namespace Potatoyz.Tests
 				body();
 			}
 			finally { HttpClient.DefaultProxy = old; promo.Stop(); }
+		}
+
+		// the sum the gate asks
+		static int Sum(SC_parent_safety g)
+		{
+			var m = Regex.Match(g._TM_question.text, @"^(\d) x (\d) ([+-]) (\d) = $");
+			Assert.True(m.Success, g._TM_question.text);
+			int c = int.Parse(m.Groups[4].Value);
+			return int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value) + (m.Groups[3].Value == "+" ? c : -c);
+		}
+
+		// a click on a link of the store opens the parent gate; the link opens once the right answer is dragged on its target
+		static void Opens(ButtonsManager bm, Action click, string url)
+		{
+			var g = bm.go_parentSafety.GetComponent<SC_parent_safety>();
+			Engine.LastURL = null;
+			click();
+			Engine.Seconds(0.7f);
+			Assert.True(g.gameObject.activeSelf);
+			Assert.Null(Engine.LastURL);
+			int i = Array.FindIndex(g._ATM_answers, t => t.text == Sum(g).ToString());
+			Host.Drag(Host.ScreenOf(g._AT_answers[i].position, g._Cam), Host.ScreenOf(g._T_answer_target_pos.position, g._Cam));
+			Assert.True(Until(() => Engine.LastURL != null, 5));
+			Assert.Equal(url, Engine.LastURL);
 		}
 
 		[Fact]
@@ -61,10 +87,7 @@ namespace Potatoyz.Tests
 				result = null;
 				g.gameObject.SetActive(true);
 				Engine.Seconds(0.7f);
-				var m = Regex.Match(g._TM_question.text, @"^(\d) x (\d) ([+-]) (\d) = $");
-				Assert.True(m.Success, g._TM_question.text);
-				int c = int.Parse(m.Groups[4].Value);
-				int right = int.Parse(m.Groups[1].Value) * int.Parse(m.Groups[2].Value) + (m.Groups[3].Value == "+" ? c : -c);
+				int right = Sum(g);
 				int[] answers = g._ATM_answers.Select(t => int.Parse(t.text)).ToArray();
 				Assert.Equal(5, answers.Distinct().Count());
 				Assert.Single(answers, x => x == right);
@@ -186,27 +209,47 @@ namespace Potatoyz.Tests
 				Assert.True(li.go_otherApps_panel.activeSelf);
 				Assert.Equal(new[] { "App One", "App Two" }, apps.Select(a => a.GetComponentInChildren<Text>().text));
 				Assert.Equal(new[] { 6, 7 }, apps.Select(a => a.GetComponent<RawImage>().texture.width));
-				apps[0].OnClic();
-				Assert.Equal("http://dev.studio.example/apps/one", Engine.LastURL);
+				Opens(bm, apps[0].OnClic, "http://dev.studio.example/apps/one");
 
 				var dm = bm.sc_diaporama;
 				Sprite Shown() => dm.img_diaporama_1.sprite;
-				Assert.True(Until(() => Shown() != null && Shown().texture.width == 8 && Shown().texture.height == 4));
-				dm.ClickOnPicture();
-				Assert.Equal("http://dev.studio.example/potatoyz/news", Engine.LastURL);
+				bool First() => Shown() != null && Shown().texture.width == 8 && Shown().texture.height == 4;
+				Assert.True(Until(First));
 				var first = Shown();
 				float t0 = Time.time;
 				Assert.True(Until(() => Shown() != first));
 				Assert.InRange(Time.time - t0, 0f, dm.f_TimeBetweenSwap + 0.02f);
 				Assert.Equal(5, Shown().texture.height);
-				dm.ClickOnPicture();
-				Assert.Equal("http://dev.studio.example/potatoyz/print", Engine.LastURL);
 				// one slideshow at a time: a picture stays its whole swap time
 				var turns = new List<float> { Time.time };
 				for (var s = Shown(); Time.time - t0 < 6f; Engine.Frame()) if (Shown() != s) { s = Shown(); turns.Add(Time.time); }
 				Assert.All(turns.Zip(turns.Skip(1), (a, b) => b - a), gap => Assert.InRange(gap, dm.f_TimeBetweenSwap - 0.02f, 3f));
+				Assert.True(Until(First));
+				Opens(bm, dm.ClickOnPicture, "http://dev.studio.example/potatoyz/news");
+				Assert.True(Until(() => Shown().texture.height == 5));
+				Opens(bm, dm.ClickOnPicture, "http://dev.studio.example/potatoyz/print");
 				Assert.Empty(Engine.Exceptions);
 			});
+		}
+
+		[Fact]
+		public void A_slideshow_picture_that_fails_to_load_is_left_out_and_the_others_keep_their_links()
+		{
+			Host.Fresh();
+			string root = Host.Data("promo");
+			WithPromo(true, () =>
+			{
+				Host.Boot();
+				// the promo file and the second picture only
+				string from = Path.Combine(new Stubs.PromoServer().Root, "dev_projects", "potatoyz"), to = Path.Combine(root, "dev_projects", "potatoyz");
+				Directory.CreateDirectory(to);
+				foreach (string f in new[] { "potatoyz_config_ENGLISH.xml", "diapo_2.png" }) File.Copy(Path.Combine(from, f), Path.Combine(to, f));
+				var bm = OpenStore();
+				var dm = bm.sc_diaporama;
+				Assert.True(Until(() => dm.img_diaporama_1.sprite.texture.height == 5, 10));
+				Opens(bm, dm.ClickOnPicture, "http://dev.studio.example/potatoyz/print");
+				Assert.Empty(Engine.Exceptions);
+			}, root);
 		}
 	}
 }
