@@ -22,6 +22,10 @@ public class SC_catapult : MonoBehaviour {
 		_AS_source = GameObject.FindGameObjectWithTag("Audio_source").GetComponent<AudioSource>();
 	}
 
+	void OnEnable() { // a shot stopped by a deactivation can be fired again
+		_b_shooting = false;
+	}
+
 	void OnCollisionEnter(Collision col) {
 		if (!_b_shooting) {
 			_b_shooting = true;

@@ -8,7 +8,7 @@ public class SC_text3d_line : MonoBehaviour
     SC_translation      _sc_translation;
 
     // Use this for initialization
-    void Awake()
+    void Start()
     {
         if(_TM == null)
             _TM = gameObject.GetComponent<TextMesh>();

@@ -8,7 +8,7 @@ public class SC_translation : MonoBehaviour
     string                      _s_lang     = "ENGLISH";
 
     // Use this for initialization
-    void Start()
+    void Awake()
     {
         TextAsset   file        = (TextAsset)Resources.Load("XML/Potatoyz_lang");
         XmlDocument Xml_doc     = new XmlDocument();

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using Potatoyz.Example;
 using Xunit;
 
 namespace Potatoyz.Tests
@@ -175,6 +176,13 @@ namespace Potatoyz.Tests
 			Assert.True(Played(fx, "catapult00"));
 			Engine.Seconds(2f);
 			Assert.True(Quaternion.Angle(arm.rotation, close.rotation) < 1f);
+			// a shot cut by hiding the catapult: it fires again once shown
+			cat.SendMessage("OnCollisionEnter", new Collision());
+			cat.SetActive(false);
+			cat.SetActive(true);
+			cat.SendMessage("OnCollisionEnter", new Collision());
+			Engine.Seconds(1.1f);
+			Assert.True(Quaternion.Angle(arm.rotation, open.rotation) < 1f);
 
 			// explosives pop one by one, at most 4; a hard hit explodes one and pushes what is near, a soft one does nothing
 			var mgr = SC_explosive_manager.INSTANCE;
@@ -193,6 +201,37 @@ namespace Potatoyz.Tests
 			Assert.Equal(3, mgr.GetComponentsInChildren<SC_explosive>().Length);
 			Engine.Seconds(4f);
 			Assert.Equal(4, mgr.GetComponentsInChildren<SC_explosive>().Length);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void The_music_fades_in_to_the_master_volume_and_the_newest_change_of_music_wins()
+		{
+			Host.Fresh();
+			PlayerPrefs.SetInt("show_tuto_start", 0);
+			var main = Scenes.Boot();
+			main._f_volume = 0.5f;
+			Until(() => Application.loadedLevelName == "01_Menu" && main._b_potatoy_loaded && !main.b_loading, 12f);
+			var fade = GameObject.FindGameObjectWithTag("Music_loop").GetComponent<SC_music_fade_start>();
+			var music = fade.GetComponent<AudioSource>();
+			AudioClip a = new AudioClip { name = "a" }, b = new AudioClip { name = "b" };
+			Engine.Seconds(1.5f);
+			Assert.Equal(0.5f, music.volume, 3);
+			fade.Change_music(a);
+			Assert.Equal(0.5f, music.volume, 2);
+			// a change during a change: the older one never plays its music
+			Engine.Seconds(0.3f);
+			fade.Change_music(b);
+			Engine.Seconds(2.5f);
+			Assert.Same(b, music.clip);
+			Assert.DoesNotContain(a, music.played);
+			// an instant change during a change: it plays at once, at the master volume, and stays
+			fade.Change_music(a);
+			Engine.Seconds(0.3f);
+			fade.Change_music_instant(main._AC_change_scene);
+			Engine.Seconds(2.5f);
+			Assert.Same(main._AC_change_scene, music.clip);
+			Assert.Equal(0.5f, music.volume, 3);
 			Assert.Empty(Engine.Exceptions);
 		}
 

@@ -18,17 +18,21 @@ namespace Potatoyz.Tests
 		[Fact]
 		public void In_French_the_lines_and_pictures_are_French()
 		{
-			var tr = Start(SystemLanguage.French);
-			Assert.Equal("FRENCH", tr.Get_lang());
-			Assert.Equal("Entrez votre adresse e-mail :", tr.Get_line("PRINT_MAIL"));
-			Assert.Equal("No Key Found !! -> NOPE", tr.Get_line("NOPE"));
-			Assert.Equal("LOGO_FRENCH", tr.Load_texture("LOGO").name);
-
+			Host.Fresh();
+			Engine.Language = SystemLanguage.French;
+			var tr = Scenes.Boot()._sc_translation;
+			// a line of the boot scene itself, loaded with the table
 			var text = new GameObject("Text");
 			text.SetActive(false);
 			var mesh = text.AddComponent<TextMesh>();
 			text.AddComponent<SC_text3d_line>()._s_key = "CLIC_TO_SEND";
 			text.SetActive(true);
+			Engine.Frame();
+			Assert.Equal("FRENCH", tr.Get_lang());
+			Assert.Equal("Entrez votre adresse e-mail :", tr.Get_line("PRINT_MAIL"));
+			Assert.Equal("No Key Found !! -> NOPE", tr.Get_line("NOPE"));
+			Assert.Equal("LOGO_FRENCH", tr.Load_texture("LOGO").name);
+
 			var pic = Scenes.Quad("Picture");
 			pic.AddComponent<SC_texture_translation>()._s_key = "SPLASH";
 			var logo = Scenes.Quad("Logo");
