@@ -309,12 +309,12 @@ namespace Potatoyz.Example
 			q._GO_confirm_quit.SetActive(false);
 		}
 
-		// the tutorial, far away under its own camera (its ray is not filtered by layer)
+		// the tutorial, far away under its own camera
 		static void Tutorial(Transform r)
 		{
 			var tu = Tuto = Scenes.Add<SC_Tuto_manager>("Tuto", r);
 			tu._Cam = Cam("Tuto_camera", r, 500f, 20f);
-			tu._LM_buttons = 1 << U; // read as the ray distance (1024) by SC_Tuto_manager.cs:119
+			tu._LM_buttons = 1 << U;
 			tu._As_panels_name = new[] { "01", "02", "03" };
 			var panel = B("Panel", s_tpl, 0f, 0f, U);
 			panel.localScale = new Vector3(6f, 0.05f, 6f);

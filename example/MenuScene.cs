@@ -10,7 +10,7 @@ namespace Potatoyz.Example
 		// layers: what the menu's finger touches (potas, add button, box buttons); the buttons of the tutorial and parent gate
 		const int TouchLayer = 8, UiLayer = 9;
 
-		static GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
+		public static GameObject Solid(string name, Vector3 pos, int layer, Transform parent = null)
 		{
 			var g = Quad(name, parent);
 			g.transform.position = pos;
@@ -166,7 +166,7 @@ namespace Potatoyz.Example
 			// tutorial: panels stacked under the UI camera, buttons above them
 			var tuto = menu._sc_tuto = Add<SC_Tuto_manager>("Tuto_manager");
 			tuto._Cam = ui;
-			tuto._LM_buttons = 1 << UiLayer; // used as the ray length by SC_Tuto_manager
+			tuto._LM_buttons = 1 << UiLayer;
 			tuto._As_panels_name = new[] { "01", "02", "03" };
 			tuto._GO_tuto_panel = Solid("Tuto_panel", Vector3.zero, UiLayer, prefabs.transform);
 			tuto._GO_tuto_panel.GetComponent<BoxCollider>().size = new Vector3(8f, 0.02f, 6f);

@@ -62,6 +62,7 @@ public class AppButton : MonoBehaviour {
 				_thisButton.interactable = true;
 
 			}
+			www.Dispose();
 		}else{
 		
 			yield return(null);

@@ -116,7 +116,7 @@ public class SC_Tuto_manager : MonoBehaviour {
                 Ray ray = _Cam.ScreenPointToRay(Input.mousePosition);
                 RaycastHit hit;
 
-                if (Physics.Raycast(ray, out hit, _LM_buttons))
+                if (Physics.Raycast(ray, out hit, Mathf.Infinity, _LM_buttons))
                 {
                     if (hit.transform == _T_button_exit_tuto)
                     {

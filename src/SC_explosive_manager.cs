@@ -117,9 +117,9 @@ public class SC_explosive_manager : MonoBehaviour {
 				_AGO_particles[_i_p].transform.position = explosive.transform.position;
 				_AGO_particles[_i_p].SetActive(true);
 			}
-		}
 
-		_AS_source.PlayOneShot( SC_menu_sounds.INSTANCE.EXPLOSION, _AS_source.volume );
+			_AS_source.PlayOneShot( SC_menu_sounds.INSTANCE.EXPLOSION, _AS_source.volume );
+		}
 
 		_i_explosive_count--;
 	}

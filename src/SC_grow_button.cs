@@ -29,7 +29,7 @@ public class SC_grow_button : MonoBehaviour {
 		}
 		_f=0;
 		while (_f<__f){
-			transform.localScale=Vector3.one*(_f_scale_start+_f_scale_add*SC_Maths.Custom_lerp(1,0,_AC_shrink.Evaluate(_f/__f)));
+			transform.localScale=Vector3.one*(_f_scale_start+_f_scale_add*SC_Maths.Custom_lerp(0,1,_AC_shrink.Evaluate(_f/__f)));
 			_f+=Time.deltaTime;
 			yield return null;
 		}

@@ -4,6 +4,11 @@ public class SC_lifetime : MonoBehaviour {
 
 	[SerializeField] private bool _b_destroy;
 	[SerializeField] private float _f_lifetime=3f;
+	private float _f_lifetime_set;
+
+	void Awake () {
+		_f_lifetime_set = _f_lifetime;
+	}
 
 	void Update () {
 
@@ -18,6 +23,6 @@ public class SC_lifetime : MonoBehaviour {
 	}
 
 	void OnEnable () {
-		_f_lifetime = 3f;
+		_f_lifetime = _f_lifetime_set;
 	}
 }

@@ -77,6 +77,7 @@ public class SC_light_manager : MonoBehaviour {
 		}
 
 		_f_current_intensity = intensity_ratio;
+		_f_current_shadow = shadow_strength;
 
 		RenderSettings.ambientLight = ambient;
 
@@ -88,6 +89,7 @@ public class SC_light_manager : MonoBehaviour {
 			_ALights[i].intensity = _f_current_intensity*_Af_light_intensities[i];
 			_ALights[i].color = _C_light_color;
 		}
+		_ALights[0].shadowStrength = _f_current_shadow*_f_shadow_intensity_start;
 
 		if (shadow_strength<=0.01f) {
 			_ALights[0].shadows = LightShadows.None;

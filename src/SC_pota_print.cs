@@ -14,7 +14,7 @@ public class SC_pota_print : MonoBehaviour {
 
 	IEnumerator Start(){
 
-		_Mat = GetComponent<Renderer>().sharedMaterial;
+		_Mat = GetComponent<Renderer>().material;
 		yield return null;
 
 		float _f = 0;

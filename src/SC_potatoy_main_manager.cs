@@ -189,6 +189,8 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 				
 				if(_t.width != 2)
 					_LT2D_potatoys.Add(_t);
+				else
+					Destroy(_t);
 				
 				if(_LT2D_potatoys.Count >= 6)
 					break;
@@ -227,6 +229,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 			
 			byte[] bytes = File.ReadAllBytes(name);
 			
+			Destroy(tmp_t2d);
 			tmp_t2d = new Texture2D(2, 2, TextureFormat.ARGB32, false, true);
 			tmp_t2d.LoadImage(bytes);
 			tmp_t2d.name = file;
@@ -247,6 +250,8 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 				Texture2D _t = Load_box_image(names[i]);
 				if(_t.width != 2)
 					_AT2D_boxes_images[int.Parse(_t.name.Substring(3, 2))] = _t;
+				else
+					Destroy(_t);
 			}
 		}
 		
@@ -273,6 +278,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 		{
 			byte[] bytes = File.ReadAllBytes(name);
 			
+			Destroy(tmp_t2d);
 			tmp_t2d = new Texture2D(2, 2, TextureFormat.ARGB32, false, true);
 			tmp_t2d.LoadImage(bytes);
 			tmp_t2d.name = file;

@@ -43,5 +43,6 @@ namespace UnityEngine
 		public byte[] bytes => isDone ? m_bytes : new byte[0];
 		public string text => Encoding.UTF8.GetString(bytes);
 		public Texture2D texture { get { var t = new Texture2D(2, 2); t.LoadImage(bytes); return t; } }
+		public void Dispose() { m_bytes = new byte[0]; }
 	}
 }

@@ -151,12 +151,16 @@ namespace Potatoyz.Tests
 		public void Grow_button_grows_and_comes_back_every_two_seconds()
 		{
 			Host.Fresh();
-			var linear = new AnimationCurve(new Keyframe(0f, 0f, 1f, 1f), new Keyframe(1f, 1f, 1f, 1f));
-			var b = Small.Make<SC_grow_button>(new GameObject("Grow"), x => { x._AC_grow = Scenes.Bounce(); x._AC_shrink = linear; });
+			// the shrink curve goes from 1 down to 0
+			var down = new AnimationCurve(new Keyframe(0f, 1f, -1f, -1f), new Keyframe(1f, 0f, -1f, -1f));
+			var b = Small.Make<SC_grow_button>(new GameObject("Grow"), x => { x._AC_grow = Scenes.Bounce(); x._AC_shrink = down; });
 			var seen = Enumerable.Range(1, 240).Select(i => { Engine.Frame(); return (t: Time.time, s: b.transform.localScale.x); }).ToArray();
 			float Max(float from, float to) => seen.Where(p => p.t >= from && p.t < to).Max(p => p.s);
 			Assert.Equal(1f, Max(0f, 0.98f));
 			Assert.InRange(Max(1f, 1.7f), 1.28f + 0.32f * 1.1f, 1.28f + 0.32f * 1.16f);
+			// no jump: from its peak the button comes back down step by step
+			var back = seen.SkipWhile(p => p.s < Max(1f, 1.7f)).TakeWhile(p => p.t < 1.7f).Select(p => p.s).ToArray();
+			Assert.All(back.Zip(back.Skip(1), (x, y) => x - y), d => Assert.InRange(d, 0f, 0.05f));
 			Assert.Equal(1.28f, Max(1.7f, 2.98f), 3);
 			Assert.InRange(Max(3f, 3.7f), 1.6f, 1.7f);
 			Assert.Empty(Engine.Exceptions);

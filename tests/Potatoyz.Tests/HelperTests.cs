@@ -103,6 +103,7 @@ namespace Potatoyz.Tests
 			Scenes.Add<SC_set_shadow_distance>("Shadows");
 			var normal = Shader.Find("Normal");
 			var pota = Scenes.Quad("Printed");
+			var asset = pota.GetComponent<Renderer>().sharedMaterial;
 			var body = pota.AddComponent<Rigidbody>();
 			body.isKinematic = true;
 			var print = Small.Make<SC_pota_print>(pota, x => x._shader_normal = normal);
@@ -131,6 +132,7 @@ namespace Potatoyz.Tests
 			Engine.Seconds(0.6f);
 			Assert.Equal(0.5f, pmat.GetFloat("_CutOff"), 1);
 			Assert.Same(normal, pmat.shader);
+			Assert.NotSame(normal, asset.shader);
 			Assert.False(body.isKinematic);
 			Assert.False(print);
 			Assert.Empty(Engine.Exceptions);

@@ -313,6 +313,8 @@ namespace Potatoyz.Tests
 			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Began);
 			Assert.False(rb.isKinematic);
 			Host.Touch(OnScreen(rb.transform.position), TouchPhase.Ended);
+			// an object of another layer over the buttons does not stop them
+			Scenes.Solid("Cover", tuto._T_Dontshow.position + Vector3.up, 0);
 			Host.Tap(Host.ScreenOf(tuto._T_Dontshow.position, tuto._Cam));
 			Assert.Equal(0, PlayerPrefs.GetInt("show_tuto_start"));
 			Host.Tap(Host.ScreenOf(tuto._T_button_exit_tuto.position, tuto._Cam));
