@@ -77,7 +77,7 @@ public class SC_fabric_list : MonoBehaviour
 		Vector3 center=new Vector3(size.x*0.5f,0,-size.z*0.5f);
 		_T_virtual_box.GetComponent<BoxCollider>().size=size;
 		_T_virtual_box.GetComponent<BoxCollider>().center=center;
-		_f_x_min=_f_x_max;
+		_f_x_min=Mathf.Min(_f_x_max,_f_x_max-(size.x-17.5f-0.25f));
 
 		Unload_all_images();
 	}

@@ -210,6 +210,27 @@ namespace Potatoyz.Tests
 		}
 
 		[Fact]
+		public void Textile_a_list_longer_than_the_view_scrolls_to_its_hidden_samples()
+		{
+			// six more samples of the plain fabric beside the build, for this test only
+			string dir = Path.Combine(System.AppContext.BaseDirectory, "Resources", "Fabrics_preview", "Plain");
+			var extra = Enumerable.Range(1, 6).Select(i => Path.Combine(dir, "X" + i + ".png")).ToArray();
+			foreach (string f in extra) File.Copy(Path.Combine(dir, "White.png"), f, true);
+			try
+			{
+				Open();
+				OpenList(Textile, Textile._T_virtual_box);
+				var box = Textile.GetComponentInChildren<SC_fabric_list>()._T_virtual_box;
+				float x = box.position.x;
+				Vector2 from = Host.ScreenOf(box.position + new Vector3(4.5f, 0f, -3.5f), Mode);
+				Host.Drag(from, from - new Vector2(4f * 76.8f, 0f), 5);
+				Assert.True(box.position.x < x - 3f);
+				Assert.Empty(Engine.Exceptions);
+			}
+			finally { foreach (string f in extra) File.Delete(f); }
+		}
+
+		[Fact]
 		public void Special_adds_one_layer_holding_the_four_faces_and_refreshes_the_four_snapshots()
 		{
 			Open();
