@@ -350,10 +350,12 @@ public class SC_paint_lib {
 		
 		vertices_copy.RemoveRange (vertices_copy.Count - Circles_vertices.Count - 4, 4); 		//new_mesh
 		triangles_copy.RemoveRange (triangles_copy.Count - Circles_triangles.Count - 12, 12);	//new_mesh
+		for (int u = triangles_copy.Count - Circles_triangles.Count; u < triangles_copy.Count; u++)
+			triangles_copy[u] -= 4;		//the circles' vertices moved down by the 4 removed
 		
 		
-        mesh_orig.vertices = vertices.ToArray ();						//new_mesh
-        mesh_orig.triangles = triangles.ToArray ();					//new_mesh
+        mesh_orig.triangles = triangles_copy.ToArray ();					//new_mesh
+        mesh_orig.vertices = vertices_copy.ToArray ();						//new_mesh
         mesh_orig.Optimize();
 		return mesh_orig;
 	}

@@ -127,6 +127,26 @@ namespace Potatoyz.Tests
 		}
 
 		[Fact]
+		public void Paint_a_long_stroke_goes_on_in_a_new_line_and_the_first_drops_its_open_end()
+		{
+			Open();
+			Activate(Paint);
+			Vector2 At(int i) => FaceAt(0.2f + 0.05f * Mathf.Abs(i % 24 - 12), 0.5f); // to and fro
+			Host.Touch(At(0), Began);
+			int n = 1;
+			for (; n < 10 && Top.name != "Line"; n++) Host.Touch(At(n), Moved);
+			var first = Top;
+			for (; n < 600 && first.transform.parent == Parts[0].transform; n++) Host.Touch(At(n), Moved);
+			var next = first.transform.parent.GetComponent<MeshFilter>().sharedMesh.vertices;
+			var old = first.GetComponent<MeshFilter>().sharedMesh;
+			Assert.DoesNotContain(next[5], old.vertices);
+			Assert.True(old.triangles.Max() < old.vertices.Length);
+			Host.Touch(At(n), Ended);
+			Assert.Equal("Line_final", Top.name);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
 		public void Paint_the_wheel_changes_the_colour_rows_the_alpha_slider_makes_it_transparent_and_the_rubber_button_white()
 		{
 			Open();
