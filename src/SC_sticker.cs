@@ -124,11 +124,11 @@ public class SC_sticker : MonoBehaviour {
 			else if(_i_touch_index_1 >= 0 && _i_touch_index_2 >= 0 &&
 			(Input.touches[_i_touch_index_2].phase == TouchPhase.Ended ||
 			Input.touches[_i_touch_index_2].phase == TouchPhase.Canceled))
-				Start_drag_simple(_i_touch_index_1);
+				Start_drag_simple(_i_touch_1_id);
 			else if(_i_touch_index_2 >= 0 && _i_touch_index_1 >= 0 &&
 			(Input.touches[_i_touch_index_1].phase == TouchPhase.Ended ||
 			Input.touches[_i_touch_index_1].phase == TouchPhase.Canceled))
-				Start_drag_simple(_i_touch_index_2);
+				Start_drag_simple(_i_touch_2_id);
 			else
 				Stop_drag();
 			

@@ -297,6 +297,15 @@ namespace Potatoyz.Tests
 			Engine.Frame();
 			Assert.Equal(0.96f, s.lossyScale.x, 3);
 			Assert.Equal(90f, Quaternion.Angle(rot, s.rotation), 1);
+			// fingers 1 and 2: the second lifts, the first drags the sticker on
+			Vector3 p = s.position;
+			Vector2 f = OnMain(p), g = OnMain(p + new Vector3(0.2f, 0f, 0f)), f2 = OnMain(p + new Vector3(0f, 0f, -0.3f));
+			Touches(new Touch(1, f, Began));
+			Touches(new Touch(1, f, Stationary), new Touch(2, g, Began));
+			Touches(new Touch(1, f, Stationary), new Touch(2, g, Ended));
+			Touches(new Touch(1, f2, Moved));
+			Touches(new Touch(1, f2, Ended));
+			Assert.Equal(p.z - 0.3f, s.position.z, 3);
 
 			// the helper's buttons, shown by the touch: tapped just outside the sticker's corners
 			Engine.Seconds(0.4f);
