@@ -543,8 +543,8 @@ public class SC_paint_lib {
 	}
 
 	public static void Fill(Vector2 pos, Color col, Texture2D tex) {
-		int x = Mathf.RoundToInt(pos.x);
-		int y = Mathf.RoundToInt(pos.y);
+		int x = Mathf.Clamp(Mathf.RoundToInt(pos.x), 0, tex.width - 1);
+		int y = Mathf.Clamp(Mathf.RoundToInt(pos.y), 0, tex.height - 1);
 		Color target_col = tex.GetPixel(x, y);
 		if (Compare_color (target_col, col, 0.05f)) return;
 

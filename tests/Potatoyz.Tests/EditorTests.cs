@@ -205,6 +205,8 @@ namespace Potatoyz.Tests
 			Assert.Equal(Colors[1], tex.GetPixel(31, 63));
 			Assert.Equal(Color.black, tex.GetPixel(32, 10));
 			Assert.Equal(Color.white, tex.GetPixel(33, 10));
+			Host.Tap(FaceAt(0.6f, 0.995f)); // a v that rounds onto the texture's height
+			Assert.Equal(Colors[1], tex.GetPixel(33, 10));
 			Assert.Empty(Engine.Exceptions);
 		}
 
