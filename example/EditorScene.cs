@@ -155,6 +155,7 @@ namespace Potatoyz.Example
 			// overlay over the front: transparent but for its right quarter (x >= 48 of 64)
 			var overlay = Scenes.Blank(64, 64, "Overlay");
 			overlay.SetPixels(overlay.GetPixels().Select((c, k) => k % 64 >= 48 ? Color.black : Color.clear).ToArray());
+			overlay.Apply();
 			PaintManager = Scenes.Add<SC_paint_manager>("Paint_manager", r);
 			PaintManager.gameObject.AddComponent<SC_color_stock>()._AC_game_colors = Colors;
 			PaintManager._T_overlay = Face("Overlay", Parts[0].transform, 0.05f, O, overlay);

@@ -45,6 +45,7 @@ namespace Potatoyz.Example
 			var px = new Color[w * h];
 			for (int i = 0; i < px.Length; i++) px[i] = Color.white;
 			t.SetPixels(px);
+			t.Apply();
 			t.name = name;
 			return t;
 		}
