@@ -648,7 +648,7 @@ public class SC_paint_lib {
 
 	private static Vector2 Nearest_Point_Strict(Vector2 fullDirection, Vector2 lineDirection, Vector2 lineStart, Vector2 point) {
 		float lineLength = Vector2.Dot (lineDirection, lineDirection);
-		float t = Vector2.Dot (point - lineStart, lineDirection) / lineLength;
+		float t = lineLength > 0f ? Vector2.Dot (point - lineStart, lineDirection) / lineLength : 0f;
 		return lineStart + Mathf.Clamp (t, 0f, fullDirection.magnitude) * lineDirection;
 	}
 
