@@ -355,6 +355,7 @@ public class SC_paint_mode : MonoBehaviour
 							}
 							Go.GetComponent<MeshFilter>().mesh = new Mesh ();
 							Go.GetComponent<MeshFilter>().mesh.CombineMeshes (combine, true, false);					//combine all children inside Go
+							foreach (MeshFilter mf in meshFilters) Destroy (mf.sharedMesh);
 							
 							Destroy (_GO_tmp);																			//remove all the children
 
@@ -512,6 +513,7 @@ public class SC_paint_mode : MonoBehaviour
 					}
 					Go.GetComponent<MeshFilter>().mesh = new Mesh ();
 					Go.GetComponent<MeshFilter>().mesh.CombineMeshes (combine, true, false);
+					foreach (MeshFilter mf in meshFilters) Destroy (mf.sharedMesh);
 					Destroy (_GO_tmp);
 
 					_sc_save.Add_obj(Go);
@@ -531,6 +533,7 @@ public class SC_paint_mode : MonoBehaviour
 			if(_b_drawing)													//if we slided our finger out the zone, the line in PV doesn't close, so destroyed and the line is comlete in the tex
 			{
 				_b_drawing = false;
+				foreach (MeshFilter mf in _GO_tmp.GetComponentsInChildren<MeshFilter>()) Destroy (mf.sharedMesh);
 				Destroy (_GO_tmp);											//else feels like a empty zone in the paint never drawn
 			}
 		}

@@ -218,6 +218,7 @@ public class SC_rubber_mode : MonoBehaviour
 
 						G.GetComponent<MeshFilter>().mesh = new Mesh();
 						G.GetComponent<MeshFilter>().mesh.CombineMeshes(combine,true,false);
+						foreach(MeshFilter mf in meshFilters) Destroy(mf.sharedMesh);
 
 						Destroy(_GO_tmp);
 										
@@ -371,6 +372,7 @@ public class SC_rubber_mode : MonoBehaviour
 						}	
 						G.GetComponent<MeshFilter>().mesh = new Mesh();
 						G.GetComponent<MeshFilter>().mesh.CombineMeshes(combine,true,false);
+						foreach(MeshFilter mf in meshFilters) Destroy(mf.sharedMesh);
 						
 						Destroy(_GO_tmp);
 
