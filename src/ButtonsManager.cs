@@ -114,6 +114,12 @@ public class ButtonsManager : MonoBehaviour {
 
 	}
 	
+	void OnDestroy() {
+
+		SC_parent_safety.sec_end -= this.Parent_safety_print;
+
+	}
+
 	// Update is called once per frame
 	void Update ()
 	{
