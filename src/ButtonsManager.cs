@@ -389,7 +389,7 @@ public class ButtonsManager : MonoBehaviour {
 	/// <summary>
 	/// Refreshes the bought state of the stored in-app buttons
 	/// </summary>
-	public void RefreshAfterOperation_derp() {
+	public void RefreshAfterOperation() {
 
 		// Clear
 		this.stored_bought_values.Clear();

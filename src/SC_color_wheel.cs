@@ -15,7 +15,7 @@ public class SC_color_wheel : MonoBehaviour
 	private float _f_z_last;
 	private float _f_speed;
 	private bool _b_dragged;
-	private Vector3 _V3=new Vector3(0,0,270);
+	private Vector3 _V3_angles=new Vector3(0,0,270);
 
 	public void Set()
 	{
@@ -31,10 +31,10 @@ public class SC_color_wheel : MonoBehaviour
 				_f_z_current=_Cam_mode.ScreenToWorldPoint(Input.mousePosition).z;
 				
 				_f_speed=(_f_z_current-_f_z_last);
-				_V3=new Vector3((_V3.x+(_f_speed*45))%360,0,270);
-				_T_visual.eulerAngles=_V3;
+				_V3_angles=new Vector3((_V3_angles.x+(_f_speed*45))%360,0,270);
+				_T_visual.eulerAngles=_V3_angles;
 
-				_i_color_index=Mathf.FloorToInt(((_f_clamp_angle*0.5f)+_V3.x)/_f_clamp_angle)%_i_nb_colors;
+				_i_color_index=Mathf.FloorToInt(((_f_clamp_angle*0.5f)+_V3_angles.x)/_f_clamp_angle)%_i_nb_colors;
 				if(_i_color_index<0)
 				{
 					_i_color_index+=_i_nb_colors;
@@ -72,10 +72,10 @@ public class SC_color_wheel : MonoBehaviour
 	{
 		while(Mathf.Abs(speed)>0.01f)
 		{
-			_V3=new Vector3((_V3.x+(speed*45))%360,0,270);
-			_T_visual.eulerAngles=_V3;
+			_V3_angles=new Vector3((_V3_angles.x+(speed*45))%360,0,270);
+			_T_visual.eulerAngles=_V3_angles;
 
-			_i_color_index=Mathf.FloorToInt(((_f_clamp_angle*0.5f)+_V3.x)/_f_clamp_angle)%_i_nb_colors;
+			_i_color_index=Mathf.FloorToInt(((_f_clamp_angle*0.5f)+_V3_angles.x)/_f_clamp_angle)%_i_nb_colors;
 			if(_i_color_index<0)
 			{
 				_i_color_index+=_i_nb_colors;
@@ -91,8 +91,8 @@ public class SC_color_wheel : MonoBehaviour
 		
 		float _f=0;
 		float _f_time=0.15f;
-		_V3=new Vector3(_i_color_index*_f_clamp_angle,0,270);
-		_T_rotation_target.eulerAngles=_V3;
+		_V3_angles=new Vector3(_i_color_index*_f_clamp_angle,0,270);
+		_T_rotation_target.eulerAngles=_V3_angles;
 		Quaternion start=_T_visual.rotation;
 		while(_f<_f_time)
 		{

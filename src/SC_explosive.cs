@@ -34,9 +34,9 @@ public class SC_explosive : MonoBehaviour {
 		Collider[] _ACol = Physics.OverlapSphere( transform.position, _f_explosion_radius );
 		for (int i=0;i<_ACol.Length;i++) {
 			if (_ACol[i].transform!=transform) {
-				Rigidbody _TRigidRigid = _ACol[i].GetComponent<Rigidbody>();
-				if (_TRigidRigid) {
-					_TRigidRigid.AddExplosionForce( _f_explosion_force, transform.position, _f_explosion_radius, 0.5f, ForceMode.VelocityChange );
+				Rigidbody _Rigid_near = _ACol[i].GetComponent<Rigidbody>();
+				if (_Rigid_near) {
+					_Rigid_near.AddExplosionForce( _f_explosion_force, transform.position, _f_explosion_radius, 0.5f, ForceMode.VelocityChange );
 				}
 			}
 		}

@@ -245,7 +245,7 @@ public class SC_paint_lib {
 			vertices.Add (pos_t1);				//new_mesh
 			triangles.AddRange (Add_tris (vertices.Count, vertices));
 			
-			int ii = vertices.Count;
+			int i_cap = vertices.Count;
 			
 			Vector3 last = Points_mesh [Points_mesh.Count - 1];
 			for (int k = 1; k < it; k++) {
@@ -255,11 +255,11 @@ public class SC_paint_lib {
 				vertices.Add (pos);
 				triangles.Add (vertices.Count - 2);                         //new_mesh
 				triangles.Add (vertices.Count - 1);                         //new_mesh
-				triangles.Add (ii - 1);										//new_mesh
+				triangles.Add (i_cap - 1);										//new_mesh
 			}
-			triangles.Add (ii - 2);											//new_mesh
-			triangles.Add (ii);												//new_mesh
-			triangles.Add (ii - 1);											//new_mesh
+			triangles.Add (i_cap - 2);											//new_mesh
+			triangles.Add (i_cap);												//new_mesh
+			triangles.Add (i_cap - 1);											//new_mesh
 		} else {
 			for (int k = 2; k >= 1; k--) {
 				vertical = -Vector3.Normalize (Points [Points.Count - k - 1] - Points [Points.Count - k]);
@@ -285,7 +285,7 @@ public class SC_paint_lib {
 			vertical = Vector3.forward;
 			pos_t2 = dots_for_circles [u] - Vector3.right * radius;
 			
-			int iii = Circles_vertices.Count;
+			int i_center = Circles_vertices.Count;
 			
 			Circles_vertices.Add (dots_for_circles [u]);
 			
@@ -298,12 +298,12 @@ public class SC_paint_lib {
 				if(k != 0) {
 					Circles_triangles.Add (Circles_vertices.Count - 2);
 					Circles_triangles.Add (Circles_vertices.Count - 1);
-					Circles_triangles.Add (iii);
+					Circles_triangles.Add (i_center);
 				}
 			}
 			Circles_triangles.Add (Circles_vertices.Count - 1);
-			Circles_triangles.Add (iii+1);
-			Circles_triangles.Add (iii);
+			Circles_triangles.Add (i_center+1);
+			Circles_triangles.Add (i_center);
 		}
 
 
@@ -484,7 +484,7 @@ public class SC_paint_lib {
 			}
 		}
 		
-		int ii = vertices_bezier.Count;
+		int i_cap = vertices_bezier.Count;
 		
 		Vector3 last = Pts [Pts.Length-1];
 		for (int k = 1; k < it; k++) {
@@ -494,11 +494,11 @@ public class SC_paint_lib {
 			vertices_bezier.Add (pos);
 			triangles_bezier.Add (vertices_bezier.Count - 2);                         //new_mesh
 			triangles_bezier.Add (vertices_bezier.Count - 1);                         //new_mesh
-			triangles_bezier.Add (ii - 1);										//new_mesh
+			triangles_bezier.Add (i_cap - 1);										//new_mesh
 		}
-		triangles_bezier.Add (ii - 2);											//new_mesh
-		triangles_bezier.Add (ii);												//new_mesh
-		triangles_bezier.Add (ii - 1);
+		triangles_bezier.Add (i_cap - 2);											//new_mesh
+		triangles_bezier.Add (i_cap);												//new_mesh
+		triangles_bezier.Add (i_cap - 1);
 
 		Mesh res_mesh = new Mesh();
 
@@ -506,7 +506,7 @@ public class SC_paint_lib {
 			vertical = Vector3.forward;
 			pos_t2 = circles_bezier [u] - Vector3.right * radius;
 			
-			int iii = Circ_vertices_bezier.Count;
+			int i_center = Circ_vertices_bezier.Count;
 			
 			Circ_vertices_bezier.Add (circles_bezier [u]);
 			
@@ -519,12 +519,12 @@ public class SC_paint_lib {
 				if(k != 0) {
 					Circ_triangles_bezier.Add (Circ_vertices_bezier.Count - 2);
 					Circ_triangles_bezier.Add (Circ_vertices_bezier.Count - 1);
-					Circ_triangles_bezier.Add (iii);
+					Circ_triangles_bezier.Add (i_center);
 				}
 			}
 			Circ_triangles_bezier.Add (Circ_vertices_bezier.Count - 1);
-			Circ_triangles_bezier.Add (iii+1);
-			Circ_triangles_bezier.Add (iii);
+			Circ_triangles_bezier.Add (i_center+1);
+			Circ_triangles_bezier.Add (i_center);
 		}
 
 

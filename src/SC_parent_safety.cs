@@ -181,32 +181,32 @@ public class SC_parent_safety : MonoBehaviour
 		
 		int temp =  (a + Mathf.RoundToInt( Mathf.Sign(Random.Range(-1, 1)))) * b + c;
 		
-		List<int> la = new List<int>();
-		la.Add (temp);
+		List<int> wrong_answers = new List<int>();
+		wrong_answers.Add (temp);
 		temp =  a * (b + Mathf.RoundToInt( Mathf.Sign(Random.Range(-1, 1)))) + c;
-		while (la.Contains (temp) || temp == _i_answer)
+		while (wrong_answers.Contains (temp) || temp == _i_answer)
 			temp++;
-		la.Add (temp);
+		wrong_answers.Add (temp);
 		
 		temp = a * b - c;
 		
-		while (la.Contains (temp) || temp == _i_answer)
+		while (wrong_answers.Contains (temp) || temp == _i_answer)
 			temp--;
-		la.Add (temp);
+		wrong_answers.Add (temp);
 		
 		temp = a * b + c + Random.Range(-2, 3);
 		
-		while (la.Contains (temp) || temp == _i_answer)
+		while (wrong_answers.Contains (temp) || temp == _i_answer)
 			temp--;
-		la.Add (temp);
+		wrong_answers.Add (temp);
 		
 		int correct = Random.Range(0, 5);
 		
 		for (int i = 0; i < _ATM_answers.Length; i++) {
 			if (i != correct) {
-				int index = (int)Random.Range (0, la.Count);
-				_ATM_answers [i].text = la [index].ToString ();
-				la.RemoveAt (index);
+				int index = (int)Random.Range (0, wrong_answers.Count);
+				_ATM_answers [i].text = wrong_answers [index].ToString ();
+				wrong_answers.RemoveAt (index);
 			} else
 				_ATM_answers [i].text = _i_answer.ToString ();
 		}

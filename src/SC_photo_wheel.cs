@@ -20,7 +20,7 @@ public class SC_photo_wheel : MonoBehaviour
 	private float _f_speed;
 	private bool _b_dragged;
 
-	private Vector3 _V3 = new Vector3(0,0,0);
+	private Vector3 _V3_angles = new Vector3(0,0,0);
     
     void Start () 
 	{
@@ -35,12 +35,12 @@ public class SC_photo_wheel : MonoBehaviour
 			{
 				_f_x_current = _Cam_mode.ScreenToWorldPoint(Input.mousePosition).x;
 				_f_speed = _f_x_last - _f_x_current;
-				_V3 = new Vector3(0,0,(_V3.z + _f_speed*15.0f)%360.0f);
-				_T_visual.eulerAngles=_V3;
+				_V3_angles = new Vector3(0,0,(_V3_angles.z + _f_speed*15.0f)%360.0f);
+				_T_visual.eulerAngles=_V3_angles;
 
-				_T_rotation_quad.localEulerAngles=_V3;
+				_T_rotation_quad.localEulerAngles=_V3_angles;
 
-				_i_index = Mathf.FloorToInt((_f_clamp_angle*0.5f + _V3.z)/_f_clamp_angle) % _i_nb;
+				_i_index = Mathf.FloorToInt((_f_clamp_angle*0.5f + _V3_angles.z)/_f_clamp_angle) % _i_nb;
 
 				if (_i_index < 0){_i_index+=_i_nb;}
 
@@ -78,11 +78,11 @@ public class SC_photo_wheel : MonoBehaviour
 		while(Mathf.Abs(speed)>0.01f)
 		{
 			
-			_V3 = new Vector3(0,0,(_V3.z + speed*15.0f)%360.0f);
-			_T_visual.eulerAngles = _V3;
+			_V3_angles = new Vector3(0,0,(_V3_angles.z + speed*15.0f)%360.0f);
+			_T_visual.eulerAngles = _V3_angles;
 			_T_rotation_quad.localEulerAngles = _T_visual.localEulerAngles;
 
-			_i_index = Mathf.FloorToInt((_f_clamp_angle*0.5f + _V3.z)/_f_clamp_angle) % _i_nb;
+			_i_index = Mathf.FloorToInt((_f_clamp_angle*0.5f + _V3_angles.z)/_f_clamp_angle) % _i_nb;
 			if (_i_index < 0){_i_index+=_i_nb;}
 			if (_i_last!=_i_index){_sc_photo.Change_index(transform,_i_index);}
 			_i_last = _i_index;
@@ -94,8 +94,8 @@ public class SC_photo_wheel : MonoBehaviour
 
 		float f=0.0f;
 		float _f = 0.15f;
-		_V3 = new Vector3(0,0, _i_index * _f_clamp_angle);
-		_T_rotation_target.eulerAngles=_V3;
+		_V3_angles = new Vector3(0,0, _i_index * _f_clamp_angle);
+		_T_rotation_target.eulerAngles=_V3_angles;
 		Quaternion start = _T_visual.rotation;
 		while(f<_f)
 		{	
@@ -119,8 +119,8 @@ public class SC_photo_wheel : MonoBehaviour
 
 		if (_i_last!=_i_index){_sc_photo.Change_index(transform,_i_index);_i_last=_i_index;}
 		
-		_V3 = new Vector3(0,0, _i_index * _f_clamp_angle);
-		_T_rotation_target.eulerAngles=_V3;
+		_V3_angles = new Vector3(0,0, _i_index * _f_clamp_angle);
+		_T_rotation_target.eulerAngles=_V3_angles;
 		Quaternion start = _T_visual.rotation;
 
 

@@ -383,21 +383,21 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 	{
 		if(_LT2D_potatoys.Count < _i_nb_potatoys_max)
 		{
-			string _tmpLength = "00";
+			string s_pota_number = "00";
 			
 			int i = -1;
 			while(++i < _LT2D_potatoys.Count)
 			{
-				if(_tmpLength == (_LT2D_potatoys[i].name).Substring(11,2))
+				if(s_pota_number == (_LT2D_potatoys[i].name).Substring(11,2))
 				{
-					_tmpLength = int.Parse(_tmpLength) + 1 < 10 ? (int.Parse(_tmpLength) + 1).ToString("0#") : (int.Parse(_tmpLength) + 1).ToString();
+					s_pota_number = int.Parse(s_pota_number) + 1 < 10 ? (int.Parse(s_pota_number) + 1).ToString("0#") : (int.Parse(s_pota_number) + 1).ToString();
 					i = -1;
 				}
 			}
 			
-			string _tmp = "b"+_i_box_index.ToString("D2")+"p";
+			string s_box = "b"+_i_box_index.ToString("D2")+"p";
 			
-			string name = _s_tex_name+_tmp+_tmpLength+_s_pota_extension;
+			string name = _s_tex_name+s_box+s_pota_number+_s_pota_extension;
 			
 			Texture2D t2d = (Texture2D)Instantiate(_T2D_default);
 			
@@ -426,9 +426,9 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 	
 	public void Remove_tex(Texture2D tex)
 	{
-		Dictionary<string, string> articleParams = new Dictionary<string, string>();
-		articleParams.Add("Nombre de potas", _LT2D_potatoys.Count.ToString());
-		FlurryAnalytics.logEvent("Suppression d'un pota", articleParams, false);
+		Dictionary<string, string> flurryParams = new Dictionary<string, string>();
+		flurryParams.Add("Nombre de potas", _LT2D_potatoys.Count.ToString());
+		FlurryAnalytics.logEvent("Suppression d'un pota", flurryParams, false);
 		
 		_LT2D_potatoys.Remove(tex);
 		
@@ -647,9 +647,9 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 	{
 		Clean();
 		
-		Dictionary<string, string> articleParams = new Dictionary<string, string>();
-		articleParams.Add("Scene", Application.loadedLevelName);
-		FlurryAnalytics.logEvent("Fermeture de l'app", articleParams, false);
+		Dictionary<string, string> flurryParams = new Dictionary<string, string>();
+		flurryParams.Add("Scene", Application.loadedLevelName);
+		FlurryAnalytics.logEvent("Fermeture de l'app", flurryParams, false);
 	}
 	
 	public void Clean()

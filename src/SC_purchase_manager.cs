@@ -98,7 +98,7 @@ public class SC_purchase_manager : MonoBehaviour, IStoreListener {
 		GameObject _GO_buttons = GameObject.FindWithTag("ButtonAppManager");
 
 		if(_GO_buttons != null && _GO_buttons.GetComponent<ButtonsManager>() != null)
-			_GO_buttons.GetComponent<ButtonsManager>().RefreshAfterOperation_derp();
+			_GO_buttons.GetComponent<ButtonsManager>().RefreshAfterOperation();
 	}
 
 	public void OnInitialized(IStoreController controller, IExtensionProvider extensions)

@@ -37,10 +37,10 @@ private List <SC_sticker_list> _Lsc_sticker_lists = new List<SC_sticker_list>();
 			_GO_button.AddComponent<SC_action_button>();
 			_GO_button.GetComponent<SC_action_button> ()._AC_sound = _AC_clic;
 
-			GameObject g_GO_sticker_list = (GameObject) Instantiate (_GO_sticker_list, Vector3.zero, Quaternion.identity);
-			g_GO_sticker_list.transform.parent = transform;
-			g_GO_sticker_list.transform.localPosition = _GO_sticker_list.transform.position;
-			_Lsc_sticker_lists.Add (g_GO_sticker_list.GetComponent<SC_sticker_list>());
+			GameObject _GO_list = (GameObject) Instantiate (_GO_sticker_list, Vector3.zero, Quaternion.identity);
+			_GO_list.transform.parent = transform;
+			_GO_list.transform.localPosition = _GO_sticker_list.transform.position;
+			_Lsc_sticker_lists.Add (_GO_list.GetComponent<SC_sticker_list>());
 			_Lsc_sticker_lists[_Lsc_sticker_lists.Count -1].Set (_T_sticker_type.name, _GO_button.transform, this);
 		}
 

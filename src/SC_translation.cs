@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class SC_translation : MonoBehaviour
 {
-    Dictionary<string,string>   _Ht_lines   = new Dictionary<string,string>();
+    Dictionary<string,string>   _Dss_lines   = new Dictionary<string,string>();
     string                      _s_lang     = "ENGLISH";
 
     // Use this for initialization
@@ -55,17 +55,17 @@ public class SC_translation : MonoBehaviour
         }
 
         foreach(XmlNode node in list_lines)
-            _Ht_lines.Add(node["VAR"].InnerText,node[_s_lang].InnerText);
+            _Dss_lines.Add(node["VAR"].InnerText,node[_s_lang].InnerText);
 
 
     }
 
     public string Get_line(string key){
 
-        if(_Ht_lines.ContainsKey(key)){
+        if(_Dss_lines.ContainsKey(key)){
 
-            if(_Ht_lines[key] != null)
-                return _Ht_lines[key];
+            if(_Dss_lines[key] != null)
+                return _Dss_lines[key];
             else 
                 return string.Empty;
 
