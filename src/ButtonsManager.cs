@@ -163,7 +163,7 @@ public class ButtonsManager : MonoBehaviour {
 			rect_category.gameObject.GetComponentInChildren<Text> ().text = _list_inApps [i].name;
 
 			// Rearrange position
-			_numberLineInApp = Mathf.CeilToInt ((float)_list_inApps [i].list_obj.Count / (float)i_columnNumberApp);
+			_numberLineInApp = Mathf.CeilToInt ((float)_list_inApps [i].list_obj.Count / i_columnNumberApp);
 			_heightCat = _numberLineInApp * i_heightLine;
 			Debug.Log (_numberLineInApp);
 
@@ -249,7 +249,7 @@ public class ButtonsManager : MonoBehaviour {
 			rect_category.gameObject.GetComponentInChildren<Text> ().text = _list_otherApps [i].name;
 
 			// Rearrange position
-			this._numberLineOtherApps = Mathf.CeilToInt ((float)(_list_otherApps [i].list_obj.Count / (float)i_columnNumberApp));
+			this._numberLineOtherApps = Mathf.CeilToInt (_list_otherApps [i].list_obj.Count / (float)i_columnNumberApp);
 			this._heightCat = this._numberLineOtherApps * this.i_heightLine;
 
 			rect_category.anchoredPosition = new Vector2 (0f, -this.f_verticalPosition);
@@ -257,7 +257,7 @@ public class ButtonsManager : MonoBehaviour {
 
 			// Calculating the width of one sub-window
 			this._widthTotal = rect_category.rect.width;
-			float _widthSubCategory = this._widthTotal / (float)this.i_columnNumberApp;
+			float _widthSubCategory = this._widthTotal / this.i_columnNumberApp;
 
 			this.f_verticalPosition += this._heightCat;
 
@@ -274,7 +274,7 @@ public class ButtonsManager : MonoBehaviour {
 				rect_button.SetParent (rect_category, false);
 
 				// Change value
-				AppButton _sc_appButton = rect_button.GetComponent<AppButton> () as AppButton;
+				AppButton _sc_appButton = rect_button.GetComponent<AppButton> ();
 				_sc_appButton.InApp = false;
 
 				// rearrange position

@@ -126,7 +126,7 @@ public class LoadInfos : MonoBehaviour {
 
 		foreach (XmlNode node in nodeList) {
 
-			if (((XmlAttribute) node.Attributes.GetNamedItem("tag")).Value == "DIAPO") {
+			if (node.Attributes.GetNamedItem("tag").Value == "DIAPO") {
 				XmlNodeList nodeList_node = node.ChildNodes;
 				foreach (XmlNode node_node in nodeList_node) {
 					if (node_node["link"].InnerText != string.Empty && node_node["image"].InnerText != string.Empty) {
@@ -134,7 +134,7 @@ public class LoadInfos : MonoBehaviour {
 						this.loadProcessQueue.Add(node_node ["image"].InnerText);
 					}
 				}
-			} else if (((XmlAttribute)node.Attributes.GetNamedItem ("tag")).Value == "APPS") {
+			} else if (node.Attributes.GetNamedItem ("tag").Value == "APPS") {
 				// node across app
 				this.s_Title_otherapps = node ["name"].InnerText;
 
@@ -142,7 +142,7 @@ public class LoadInfos : MonoBehaviour {
 				XmlNodeList nodeList_app = _xml.GetElementsByTagName("universe");
 				foreach (XmlNode nodeApp in nodeList_app) {
 					// this should be inside, but whatever the loop, since there's no category for now.
-					if(((XmlAttribute)nodeApp.Attributes.GetNamedItem ("tag")).Value != string.Empty) {
+					if(nodeApp.Attributes.GetNamedItem ("tag").Value != string.Empty) {
 
 						XmlNodeList nodeList_node = nodeApp.SelectNodes ("app");
 						List<SC_purchase_manager.inapp_obj> li_obj_apps = new List<SC_purchase_manager.inapp_obj> ();

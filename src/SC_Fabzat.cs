@@ -275,7 +275,7 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
             StartCoroutine(Load_fabzat());
         }
 
-        SC_parent_safety.sec_end -= new SC_parent_safety.Security_end(Parent_safety_print);
+        SC_parent_safety.sec_end -= Parent_safety_print;
     }
 
     void OnApplicationQuit()

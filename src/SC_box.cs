@@ -90,7 +90,7 @@ public class SC_box : MonoBehaviour
 		this._b_animated = true;
 
 		// Animate and show
-		base.StartCoroutine(this.Show_box_anim());
+		StartCoroutine(this.Show_box_anim());
 
 		// Lights
 		SC_light_manager.INSTANCE.Set_lights(this._f_lights_intensity, this._f_shadow_strength, this._C_ambient, this._C_light_col, this._C_ground_col);
@@ -123,7 +123,7 @@ public class SC_box : MonoBehaviour
 		// Buttons
 		SC_replace_buttons.INSTANCE.Replace(this._f_ground_height);
 
-		base.StartCoroutine(this.Show_box_anim_instant());
+		StartCoroutine(this.Show_box_anim_instant());
 	}
 
 	public void Hide_box()
@@ -132,7 +132,7 @@ public class SC_box : MonoBehaviour
 		this._b_animated = true;
 
 		// Animate and hide
-		base.StartCoroutine(this.Hide_box_anim());
+		StartCoroutine(this.Hide_box_anim());
 	}
 
 	private IEnumerator Show_box_anim()

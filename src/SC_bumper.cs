@@ -31,8 +31,8 @@ public class SC_bumper : MonoBehaviour
 		{
 			this._b_can_repel = false;
 			col.rigidbody.AddForceAtPosition(Vector3.Normalize(col.contacts[0].point - this.transform.position) * this._f_force, col.contacts[0].point, ForceMode.VelocityChange);
-			base.StopAllCoroutines();
-			base.StartCoroutine(this.Bounce());
+			StopAllCoroutines();
+			StartCoroutine(this.Bounce());
 		}
 	}
 

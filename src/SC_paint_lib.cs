@@ -160,7 +160,7 @@ public class SC_paint_lib {
 			Points_mesh.Add (new Vector3(Points [Points.Count - 1].x, 0f, Points [Points.Count - 1].z) - Vector3.forward*7);
 		} else {
 			Vector3 last_tmp = Vector3.down;
-			float positionLerpRatio = (float)(_i_old_points_count-3)/(float)(Points.Count-3);
+			float positionLerpRatio = (float)(_i_old_points_count-3)/(Points.Count-3);
 			while (positionLerpRatio <= 1) {
 				last_tmp = CRInterp (positionLerpRatio);
 				if (Points_mesh.Count == 0)

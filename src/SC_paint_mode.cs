@@ -94,12 +94,12 @@ public class SC_paint_mode : MonoBehaviour
 		{
 			for(int j = 0; j <= _i_nb_subcolors/2; j ++)										//make the number of subcolors (here choosen to 10 (in two lerps))
 			{
-				Color tmp = Color.Lerp(_AC_colors[i],_AC_colors[i+1], (float)j/(float)(_i_nb_subcolors/2));		//make a lerp for 1/2 of the subcolors
+				Color tmp = Color.Lerp(_AC_colors[i],_AC_colors[i+1], (float)j/(_i_nb_subcolors/2));		//make a lerp for 1/2 of the subcolors
 				_AAC_subColors[i/3, j] = new Color(tmp.r,tmp.g,tmp.b, 1f);														//set every subcolor at full alpha
 			}
 			for(int j = 1; j < _i_nb_subcolors/2; j ++)			//second lerp with the two other colors of the main color (the first ends with the second one);
 			{																															
-				Color tmp = Color.Lerp(_AC_colors[i+1],_AC_colors[i+2 ], (float)j/(float)(_i_nb_subcolors/2-1));
+				Color tmp = Color.Lerp(_AC_colors[i+1],_AC_colors[i+2 ], (float)j/(_i_nb_subcolors/2-1));
 				_AAC_subColors[i/3, j + _i_nb_subcolors/2] = new Color(tmp.r,tmp.g,tmp.b, 1f);
 			}
 		}
@@ -395,7 +395,7 @@ public class SC_paint_mode : MonoBehaviour
 				if(Input.touches.Length <= 1)				//no multi touch (one touch per thumb)
 				{
 					_R= Camera.main.ScreenPointToRay (Input.mousePosition);						//new ray from the paiont cam
-					if(Physics.Raycast (_R, out _RH, 40f, (int)_LM_paint_target) && _RH.transform)			//hit something on the paint target
+					if(Physics.Raycast (_R, out _RH, 40f, _LM_paint_target) && _RH.transform)			//hit something on the paint target
 					{
 						if(_RH.transform == _sc_paint_manager._T_paint_tex_front || _RH.transform == _sc_paint_manager._T_paint_tex_back || _RH.transform ==_sc_paint_manager._T_paint_tex_side ||_RH.transform ==_sc_paint_manager._T_paint_tex_bottom ) //if right paint target
 						{

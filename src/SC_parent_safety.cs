@@ -204,7 +204,7 @@ public class SC_parent_safety : MonoBehaviour
 		
 		for (int i = 0; i < _ATM_answers.Length; i++) {
 			if (i != correct) {
-				int index = (int)Random.Range (0, wrong_answers.Count);
+				int index = Random.Range (0, wrong_answers.Count);
 				_ATM_answers [i].text = wrong_answers [index].ToString ();
 				wrong_answers.RemoveAt (index);
 			} else

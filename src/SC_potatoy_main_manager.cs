@@ -388,7 +388,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 			int i = -1;
 			while(++i < _LT2D_potatoys.Count)
 			{
-				if(s_pota_number == (_LT2D_potatoys[i].name).Substring(11,2))
+				if(s_pota_number == _LT2D_potatoys[i].name.Substring(11,2))
 				{
 					s_pota_number = int.Parse(s_pota_number) + 1 < 10 ? (int.Parse(s_pota_number) + 1).ToString("0#") : (int.Parse(s_pota_number) + 1).ToString();
 					i = -1;
@@ -410,7 +410,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 			if(!File.Exists(Application.persistentDataPath+"/Pota.def"))
 				File.WriteAllBytes(Application.persistentDataPath+"/Pota.def", _T2D_default.EncodeToPNG());
 			
-			System.IO.File.Copy(Application.persistentDataPath+"/Pota.def", Application.persistentDataPath+"/"+name);
+			File.Copy(Application.persistentDataPath+"/Pota.def", Application.persistentDataPath+"/"+name);
 		
 			_Dss_pota_names.Add(name, string.Empty);
 			

@@ -52,7 +52,7 @@ public class SC_rotate_preview : MonoBehaviour
                 {
                     _b_rotate = true;
                     _V3_start_rot = _T_preview.eulerAngles;
-                    _f_x_start = ((float)T.position.x / (float)Screen.width);
+                    _f_x_start = (T.position.x / Screen.width);
                     _i_finger_id = T.fingerId;
                     _i_finger_id_next = _i_finger_id;
                     _b_sound_played = false;
@@ -77,7 +77,7 @@ public class SC_rotate_preview : MonoBehaviour
             if (_b_rotate)
             {
                 _f_rot_delta = _f_rot_value;
-                _f_rot_value = (_f_x_start - (float)Input.touches[_i_finger_id].position.x / (float)Screen.width) * 360 * 3;
+                _f_rot_value = (_f_x_start - Input.touches[_i_finger_id].position.x / Screen.width) * 360 * 3;
                 if (!_b_sound_played && Mathf.Abs(_f_rot_value) > 10)
                 {
                     _AS_source.PlayOneShot(_AAC_sounds[UnityEngine.Random.Range(0, _AAC_sounds.Length)], _AS_source.volume);

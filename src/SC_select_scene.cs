@@ -10,10 +10,10 @@ public class SC_select_scene : MonoBehaviour {
 
 	void OnGUI(){
 
-		if( GUI.Button(new Rect((float)(Screen.width/2)-100, 80, 200, 100), "Game") ){
+		if( GUI.Button(new Rect(Screen.width/2-100, 80, 200, 100), "Game") ){
 			_sc_main.Load_level("Game", string.Empty, true);
 		}
-		if( GUI.Button(new Rect((float)(Screen.width/2)-100, 220, 200, 100), "Fabzat") ){
+		if( GUI.Button(new Rect(Screen.width/2-100, 220, 200, 100), "Fabzat") ){
 			_sc_main.Load_level("FabzatDemo", string.Empty, true);
 		}
 	}

@@ -65,9 +65,9 @@ public class SC_sticker_list : MonoBehaviour {
 			sticker_preview.name = tex_2d_stickers[i].name;
 			
 			if(tex_2d_stickers[i].width >= tex_2d_stickers[i].height){
-				sticker_preview.transform.localScale = new Vector3(1.28f,1.28f *((float)tex_2d_stickers[i].height / (float)tex_2d_stickers[i].width),1);
+				sticker_preview.transform.localScale = new Vector3(1.28f,1.28f *((float)tex_2d_stickers[i].height / tex_2d_stickers[i].width),1);
 			}else{
-				sticker_preview.transform.localScale = new Vector3(1.28f * ((float)tex_2d_stickers[i].width/(float)tex_2d_stickers[i].height),1.28f,1);
+				sticker_preview.transform.localScale = new Vector3(1.28f * ((float)tex_2d_stickers[i].width/tex_2d_stickers[i].height),1.28f,1);
 			}
 			
 			sticker_preview.transform.eulerAngles = new Vector3(90,0,0);
@@ -140,7 +140,7 @@ public class SC_sticker_list : MonoBehaviour {
 			if(Input.GetMouseButtonDown(0)){
 				Ray R = _sc_sticker_mode._Cam.ScreenPointToRay(Input.mousePosition);
 				RaycastHit RH ;
-				if(Physics.Raycast(R,out RH,40,(int)_sc_sticker_mode._LM_buttons)){
+				if(Physics.Raycast(R,out RH,40,_sc_sticker_mode._LM_buttons)){
 					if(RH.transform == _T_button_back){
 						if(!RH.transform.GetComponent<SC_action_button>()._b_pressed){
 							StartCoroutine(RH.transform.GetComponent<SC_action_button>().Button_pressed());
@@ -187,7 +187,7 @@ public class SC_sticker_list : MonoBehaviour {
 		foreach(Touch t in Input.touches){
 			if(t.phase == TouchPhase.Began && index < 0){
 				_R = _sc_sticker_mode._Cam.ScreenPointToRay(t.position);
-				if(Physics.Raycast(_R,out _RH,40,(int)_LM_virtual_box) && _RH.transform == _T_virtual_box){
+				if(Physics.Raycast(_R,out _RH,40,_LM_virtual_box) && _RH.transform == _T_virtual_box){
 					_b_dragged = true ;
 					
 					_f_x_start = _T_virtual_box.position.x;
@@ -217,7 +217,7 @@ public class SC_sticker_list : MonoBehaviour {
 						_b_dragged = false ;
 						
 						_R = _sc_sticker_mode._Cam.ScreenPointToRay(Input.touches[index].position);
-						if(Physics.Raycast(_R,out _RH,40,(int)_LM_sticker_sample)){
+						if(Physics.Raycast(_R,out _RH,40,_LM_sticker_sample)){
 							if(_RH.transform.CompareTag("Sticker")){
 								_sc_sticker_mode.Instantiate_sticker(_RH.transform.gameObject,_RH.transform.name,Input.touches[index].position,_s_sticker_path , _i_finger_id);
 							}

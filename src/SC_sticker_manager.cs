@@ -30,8 +30,8 @@ public class SC_sticker_manager : MonoBehaviour {
 	private void Update_mobile(){
 		foreach (Touch t in Input.touches){
 			if(t.phase == TouchPhase.Began){
-				_R = UnityEngine.Camera.main.ScreenPointToRay(t.position);
-				if(Physics.Raycast(_R,out _RH,UnityEngine.Camera.main.farClipPlane,(int)_LM_stickers)){
+				_R = Camera.main.ScreenPointToRay(t.position);
+				if(Physics.Raycast(_R,out _RH,Camera.main.farClipPlane,_LM_stickers)){
 					if(_RH.transform.CompareTag("Sticker")){
 						if(_LT_stickers.Contains(_RH.transform) && _RH.transform.GetComponent<SC_sticker>()._i_touch_1_id < 0 && _RH.transform.GetComponent<SC_sticker>().b_active){
 							_RH.transform.GetComponent<SC_sticker>().Start_drag_simple(t.fingerId);
@@ -124,7 +124,7 @@ public class SC_sticker_manager : MonoBehaviour {
 		}
 	}
 	public void Remove_sticker(GameObject GO){
-		if((bool)GO){
+		if(GO){
 			if(GO.GetComponent<SC_sticker>().DRAGGED){
 				GO.GetComponent<SC_sticker>().Stop_drag();
 			}
