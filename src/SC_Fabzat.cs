@@ -106,10 +106,9 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
     {
         for ( int i = 0 ; i < 6 ; i++ )
         {
-            string s_folder_path;
             TextAsset T;
 
-            s_folder_path = string.Format("{0}{1}{2:000}", _s_persistentDataPath, _s_mesh_dir_path, i);
+            string s_folder_path = string.Format("{0}{1}{2:000}", _s_persistentDataPath, _s_mesh_dir_path, i);
             if ( !Directory.Exists ( s_folder_path ) )
             {
                 Directory.CreateDirectory(s_folder_path);

@@ -84,20 +84,16 @@ public class SC_Textile_mode : MonoBehaviour
 			_Lsc_fabric_lists[_Lsc_fabric_lists.Count-1].Set(_T2D.name,go.transform,this);
 		}
 			
-		int i=0;
-		float x=-1.28f, y=0.1f, z=0.0f;
-		for(;i<_Lsc_fabric_lists.Count;i++)
+		float x=-1.28f;
+		for(int i=0;i<_Lsc_fabric_lists.Count;i++)
 		{
 			x+=3.2f;
-			y=x;
-			z=-0.1f;
-			_Lsc_fabric_lists[i]._T_button.localPosition = new Vector3 (y,0.1f,z);
+			_Lsc_fabric_lists[i]._T_button.localPosition = new Vector3 (x,0.1f,-0.1f);
 
-			z=1.2f;
 			go = Instantiate(_GO_text,Vector3.zero, _GO_text.transform.rotation) as GameObject;
 			go.transform.parent = _T_virtual_box;
 			go.GetComponent<TextMesh>().text = _sc_translation.Get_line(_Lsc_fabric_lists[i]._T_button.GetComponent<Renderer>().material.mainTexture.name + "_NAME");
-			go.transform.localPosition = new Vector3 (y,0.1f,z);
+			go.transform.localPosition = new Vector3 (x,0.1f,1.2f);
 			
 		}
 

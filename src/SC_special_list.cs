@@ -49,8 +49,7 @@ public class SC_special_list : MonoBehaviour
 
 		foreach(Texture2D _T2D in Resources.LoadAll(_s_preview_path))
 		{
-			GameObject current_preview;
-			current_preview = (GameObject)Instantiate(_GO_special_preview, Vector3.zero, Quaternion.identity);
+			GameObject current_preview = (GameObject)Instantiate(_GO_special_preview, Vector3.zero, Quaternion.identity);
 
 			current_preview.GetComponent<Renderer>().material.color = Color.clear;
 			current_preview.name = _T2D.name;
@@ -83,9 +82,8 @@ public class SC_special_list : MonoBehaviour
 		{
 			if(Input.GetMouseButtonDown(0))
 			{
-				Ray R;
+				Ray R = _sc_special_mode._Cam.ScreenPointToRay(Input.mousePosition);
 				RaycastHit RH;
-				R = _sc_special_mode._Cam.ScreenPointToRay(Input.mousePosition);
 				if(Physics.Raycast(R, out RH, 40.0f, _sc_special_mode._LM_buttons))
 				{
 					if(RH.transform == _T_button_back)

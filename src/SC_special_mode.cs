@@ -49,8 +49,7 @@ public class SC_special_mode : MonoBehaviour
 
 		foreach(Texture2D _T2D in Resources.LoadAll(_s_preview_path))
 		{
-			GameObject current_preview;
-			current_preview = (GameObject)Instantiate(_GO_special_preview, Vector3.zero, Quaternion.identity);
+			GameObject current_preview = (GameObject)Instantiate(_GO_special_preview, Vector3.zero, Quaternion.identity);
 			current_preview.GetComponent<Renderer>().material.color = Color.clear;
 			current_preview.name = _T2D.name;
 			current_preview.transform.eulerAngles = new Vector3(90f,0f,0f);
@@ -196,8 +195,7 @@ public class SC_special_mode : MonoBehaviour
 	public void Add_special(string pattern_name, string path)
 	{
 
-		GameObject temp_parent;
-		temp_parent = new GameObject("Reset_parent");
+		GameObject temp_parent = new GameObject("Reset_parent");
 		temp_parent.transform.parent = _sc_save._sc_texture_front.transform;
 		temp_parent.transform.position = new Vector3(0f, _sc_save.f_current_y, 0f);
 

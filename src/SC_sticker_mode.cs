@@ -44,16 +44,13 @@ private List <SC_sticker_list> _Lsc_sticker_lists = new List<SC_sticker_list>();
 			_Lsc_sticker_lists[_Lsc_sticker_lists.Count -1].Set (_T_sticker_type.name, _GO_button.transform, this);
 		}
 
-		int i = 0;
 		float f_delta_x = -1.28f;
 
-		for (i = 0; i < _Lsc_sticker_lists.Count; i++)
+		for (int i = 0; i < _Lsc_sticker_lists.Count; i++)
 		{
 			f_delta_x += 3.84f;
-			float f_x = f_delta_x;
-			float f_z = 0;
 
-			_Lsc_sticker_lists[i]._T_button.localPosition = new Vector3 (f_x, 0.1f, f_z);
+			_Lsc_sticker_lists[i]._T_button.localPosition = new Vector3 (f_delta_x, 0.1f, 0);
 		}
 
 		Vector3 v_virtual_scale = new Vector3 (4f + f_delta_x, 0.01f, 3);
@@ -83,9 +80,7 @@ private List <SC_sticker_list> _Lsc_sticker_lists = new List<SC_sticker_list>();
 				
 				if (Physics.Raycast (_R, out _RH, 40, _LM_buttons)) 
 				{
-					int i = 0;
-					
-					for (i = 0; i < _Lsc_sticker_lists.Count; i ++)
+					for (int i = 0; i < _Lsc_sticker_lists.Count; i ++)
 					{
 						if (_RH.transform == _Lsc_sticker_lists [i]._T_button)
 						{
