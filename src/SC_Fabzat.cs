@@ -104,7 +104,7 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
 
     void Create_pota()
     {
-        for ( int i = 0 ; i < 6 ; i++ )
+        for ( int i = 0 ; i < _sc_main.i_nb_potatoys_max ; i++ )
         {
             TextAsset T;
 

@@ -33,7 +33,7 @@ public class SC_explosive_manager : MonoBehaviour {
 		_AAGO_explosives = new GameObject[_AGO_explosive_prefabs.Length][];
 
 		_AGO_particles = new GameObject[10];
-		for (int i=0;i<10;i++) {
+		for (int i=0;i<_AGO_particles.Length;i++) {
 			_AGO_particles[i] = Instantiate(_GO_particles) as GameObject;
 			_AGO_particles[i].transform.SetParent(_T_explosives_parent);
 			_AGO_particles[i].SetActive(false);
@@ -42,7 +42,7 @@ public class SC_explosive_manager : MonoBehaviour {
 		for (int k=0;k<_AGO_explosive_prefabs.Length;k++) {
 			_AAGO_explosives[k] = new GameObject[5];
 
-			for (int i=0;i<5;i++) {
+			for (int i=0;i<_AAGO_explosives[k].Length;i++) {
 				_AAGO_explosives[k][i] = Instantiate(_AGO_explosive_prefabs[k]) as GameObject;
 				_AAGO_explosives[k][i].transform.SetParent(_T_explosives_parent);
 				_AAGO_explosives[k][i].SetActive(false);

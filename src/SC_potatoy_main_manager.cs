@@ -183,7 +183,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 		
 		for(int i = 0 ; i < names.Length ; i ++)
 		{
-			if(names[i].Contains("potatoy") && names[i].Contains(_s_pota_extension) && !names[i].Contains(".zip") && !names[i].Contains(".png"))
+			if(names[i].Contains(_s_tex_name) && names[i].Contains(_s_pota_extension) && !names[i].Contains(".zip") && !names[i].Contains(".png"))
 			{
 				Texture2D _t = Load_one_pota(names[i]);
 				
@@ -192,7 +192,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 				else
 					Destroy(_t);
 				
-				if(_LT2D_potatoys.Count >= 6)
+				if(_LT2D_potatoys.Count >= _i_nb_potatoys_max)
 					break;
 				
 				yield return null;
@@ -274,7 +274,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 		
 		string file = name.Substring(Mathf.Max(name.LastIndexOf("/"), name.LastIndexOf("\\"))+1);
 		
-		if(file.Contains("box") && file.Contains(".box"))
+		if(file.Contains("box") && file.Contains(_s_box_extension))
 		{
 			byte[] bytes = File.ReadAllBytes(name);
 			
@@ -508,9 +508,9 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 		
 		for(int i = 0 ; i < _AT2D_boxes_images_default.Length ; i ++)
 		{
-			for(int j = 0 ; j < 6 ; j ++)
+			for(int j = 0 ; j < _i_nb_potatoys_max ; j ++)
 			{
-				alone = "potatoyb"+i.ToString("D2")+"p"+j.ToString("D2")+".toy";
+				alone = _s_tex_name+"b"+i.ToString("D2")+"p"+j.ToString("D2")+_s_pota_extension;
 				
 				if(_Dss_pota_names.ContainsKey(alone) == true)
 				{
@@ -665,7 +665,7 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 		
 		for(int i = 0 ; i < files.Length ; i ++)
 		{
-			if(!files[i].EndsWith(".toy") && !files[i].EndsWith(".box") && !files[i].EndsWith(".def") && !files[i].EndsWith(".nam") && !files[i].Contains("potaphoto"))
+			if(!files[i].EndsWith(_s_pota_extension) && !files[i].EndsWith(_s_box_extension) && !files[i].EndsWith(".def") && !files[i].EndsWith(".nam") && !files[i].Contains("potaphoto"))
 				File.Delete(files[i]);
 		}
 	}
