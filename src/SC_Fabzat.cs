@@ -1,10 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Security.Cryptography;
 using System.IO;
-using System.Linq;
-using UnityEngine.Purchasing;
 using UnityEngine;
 using UnityEngine.UI;
 using Prime31;

@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using System.Timers;
-using System.Linq;
 using System.Collections.Generic;
 
 public class SC_paint_mode : MonoBehaviour

@@ -81,7 +81,7 @@ public class SC_sticker_list : MonoBehaviour {
 		while(j < _LT_previews.Count){
 			if(_LT_previews[j].name.Substring(0,2) != s_current_group){
 				f_x_base += 1.5f ;
-				if(k%_i_nb_vertical != 0){k++;} ;
+				if(k%_i_nb_vertical != 0){k++;}
 				
 				f_x_start_bis = 0.5f + f_x_base ;
 				
