@@ -127,11 +127,11 @@ public class LoadInfos : MonoBehaviour {
 		foreach (XmlNode node in nodeList) {
 
 			if (node.Attributes.GetNamedItem("tag").Value == "DIAPO") {
-				XmlNodeList nodeList_node = node.ChildNodes;
-				foreach (XmlNode node_node in nodeList_node) {
-					if (node_node["link"].InnerText != string.Empty && node_node["image"].InnerText != string.Empty) {
-						this.Li_diaporama_links.Add (node_node ["link"].InnerText);
-						this.loadProcessQueue.Add(node_node ["image"].InnerText);
+				XmlNodeList nodeList_items = node.ChildNodes;
+				foreach (XmlNode node_item in nodeList_items) {
+					if (node_item["link"].InnerText != string.Empty && node_item["image"].InnerText != string.Empty) {
+						this.Li_diaporama_links.Add (node_item ["link"].InnerText);
+						this.loadProcessQueue.Add(node_item ["image"].InnerText);
 					}
 				}
 			} else if (node.Attributes.GetNamedItem ("tag").Value == "APPS") {
@@ -144,13 +144,13 @@ public class LoadInfos : MonoBehaviour {
 					// this should be inside, but whatever the loop, since there's no category for now.
 					if(nodeApp.Attributes.GetNamedItem ("tag").Value != string.Empty) {
 
-						XmlNodeList nodeList_node = nodeApp.SelectNodes ("app");
+						XmlNodeList nodeList_items = nodeApp.SelectNodes ("app");
 						List<SC_purchase_manager.inapp_obj> li_obj_apps = new List<SC_purchase_manager.inapp_obj> ();
-						foreach (XmlNode node_node in nodeList_node) {
-							if (node_node["link"].InnerText != string.Empty &&  node_node["name"].InnerText != string.Empty
-								&& node_node["icon"].InnerText != string.Empty){
-								SC_purchase_manager.inapp_obj obj_app = new SC_purchase_manager.inapp_obj(node_node ["link"].InnerText, string.Empty, node_node ["name"].InnerText,
-									node_node ["icon"].InnerText, false, true, new string[0]);
+						foreach (XmlNode node_item in nodeList_items) {
+							if (node_item["link"].InnerText != string.Empty &&  node_item["name"].InnerText != string.Empty
+								&& node_item["icon"].InnerText != string.Empty){
+								SC_purchase_manager.inapp_obj obj_app = new SC_purchase_manager.inapp_obj(node_item ["link"].InnerText, string.Empty, node_item ["name"].InnerText,
+									node_item ["icon"].InnerText, false, true, new string[0]);
 								li_obj_apps.Add (obj_app);
 								if (!this._otherApp_init) {
 									this._otherApp_init = true;

@@ -247,7 +247,7 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
 
     void Generate_preview ( Texture2D T2D )
     {
-        Texture2D T2D_ = new Texture2D ( 512, 512 );
+        Texture2D T2D_preview = new Texture2D ( 512, 512 );
         Color[] C = T2D.GetPixels ( 0, 512, 512, 512 );
         for ( int i = 0 ; i < C.Length ; i++ )
         {
@@ -257,9 +257,9 @@ public class SC_Fabzat : MonoBehaviour, IFabzatListener
             }
         }
 
-        T2D_.SetPixels ( C );
-        T2D_.Apply ( );
-        byte[] data = T2D_.EncodeToPNG ( );
+        T2D_preview.SetPixels ( C );
+        T2D_preview.Apply ( );
+        byte[] data = T2D_preview.EncodeToPNG ( );
         File.WriteAllBytes ( _s_persistentDataPath + "/" + T2D.name + "_preview.png", data );
     }
 

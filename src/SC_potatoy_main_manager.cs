@@ -503,25 +503,25 @@ public class SC_potatoy_main_manager : MonoBehaviour {
 	
 	private void Write_names()
 	{
-		string array = string.Empty;
-		string alone = string.Empty;
+		string s_names = string.Empty;
+		string s_file = string.Empty;
 		
 		for(int i = 0 ; i < _AT2D_boxes_images_default.Length ; i ++)
 		{
 			for(int j = 0 ; j < _i_nb_potatoys_max ; j ++)
 			{
-				alone = _s_tex_name+"b"+i.ToString("D2")+"p"+j.ToString("D2")+_s_pota_extension;
+				s_file = _s_tex_name+"b"+i.ToString("D2")+"p"+j.ToString("D2")+_s_pota_extension;
 				
-				if(_Dss_pota_names.ContainsKey(alone) == true)
+				if(_Dss_pota_names.ContainsKey(s_file) == true)
 				{
-					array += alone + _Dss_pota_names[alone] + "|";
+					s_names += s_file + _Dss_pota_names[s_file] + "|";
 				}
 			}
 		}
 		
 		File.Delete(Application.persistentDataPath+"/Potas.nam");
 		
-		File.WriteAllText(Application.persistentDataPath+"/Potas.nam", array);
+		File.WriteAllText(Application.persistentDataPath+"/Potas.nam", s_names);
 	}
 	
 	public GameObject Call_load()
